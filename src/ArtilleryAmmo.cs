@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ArtilleryAmmo : MonoBehaviour {
+	
+	void Start ()
+	{
+		
+	}
+	
+	void Update ()
+	{
+	
+	}
+}

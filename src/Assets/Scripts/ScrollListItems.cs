@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class ScrollListItems : MonoBehaviour
+{
+    public GameObject itemObj;
+
+    void Start ()
+    {
+        UIScrollList scrollList = transform.GetComponent<UIScrollList>();
+	}
+	
+	void Update ()
+    {
+	
+	}
+}
