@@ -158,7 +158,7 @@ public static class SoldierStorage
     public static void AddXPToActiveSoldiers(float amount)
     {
         //Soldiers who are alive will gain XP
-        if (LevelStatics.gameMode == LevelStatics.GameMode.Hungary && !MenuProperties.isSingleMission)
+        if (LevelStatics.gameMode == GameSettings.GameMode.Mission && !MenuProperties.isSingleMission)
         {
             for (int i = 0; i < activeSoldiers.Length; i++)
             {

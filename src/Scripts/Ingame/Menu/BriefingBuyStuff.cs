@@ -355,7 +355,7 @@ public class BriefingBuyStuff : MonoBehaviour
             SoldierStorage.EmptyActiveSoldiers();
         }
 
-        transform.parent.parent.FindChild("BriefingInit").GetComponent<BriefingMenu>().UpdateSoldiers();
+        transform.parent.parent.FindChild("BriefingInit").GetComponent<BriefingMenu>().UpdateSoldiers(false);
 
     }
 

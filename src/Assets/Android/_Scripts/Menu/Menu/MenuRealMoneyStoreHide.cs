@@ -36,7 +36,7 @@ public class MenuRealMoneyStoreHide : MonoBehaviour{
 
         UIActionBtn[] actionBtn = transform.GetComponentsInChildren<UIActionBtn>();
         SpriteText[] sprTxts = transform.GetComponentsInChildren<SpriteText>();
-        IxmetecScreenPlacement[] ixmetecPlace = transform.GetComponentsInChildren<IxmetecScreenPlacement>();
+        KukScreenPlacement[] ixmetecPlace = transform.GetComponentsInChildren<KukScreenPlacement>();
         Camera cam = GameObject.FindGameObjectWithTag("UICamera").GetComponent<Camera>();
 
         for( int i = 0; i < actionBtn.Length; i++ ){
