@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class InGameMenu : MonoBehaviour
+{
+	public UIScrollList itemList;
+
+	private string[] items = { "Paratrooper", "Medipack", "Intelpack", "Grenade", "Bazooka", "AirStrike" };
+	private GameObject realMoneyMenu;
+
+	void Start()
+	{
+		ListPopulatorInGame populator = GetComponent<ListPopulatorInGame>();
+		populator.ClearList(itemList);
+		for (int i = 0; i < items.Length; i++)
+		{
+			populator.AddNewItem(itemList, items[i], (Material)Resources.Load("InGameMaterials/Store" + items[i], typeof(Material)), items.Length);
+		}
+	}
+
+	public void BuyItem(int id)
+	{
+		PauseMenu pauseMenu = GameObject.FindGameObjectWithTag("Features").GetComponent<PauseMenu>();
+		switch (items[id])
+		{
+			case "Paratrooper":
+				pauseMenu.BuyParatrooper();
+				break;
+			case "Medipack":
+				pauseMenu.BuyMedipack();
+				break;
+			case "Intelpack":
+				pauseMenu.BuyIntelpack();
+				break;
+			case "Grenade":
+				pauseMenu.BuyGrenades();
+				break;
+			case "Bazooka":
+				pauseMenu.BuyBazooka();
+				break;
+			case "AirStrike":
+				pauseMenu.BuyAirStrike();
+				break;
+		}
+	}
+
+	public void GetPointsFromInGame()
+	{
+		if (realMoneyMenu == null)
+		{
+			realMoneyMenu = (GameObject)Instantiate(Resources.Load("BuyCommandPoints", typeof(GameObject)));
+		}
+	}
+}
