@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BuildingState : MonoBehaviour
+{
+	public CommandPoints.CommandPointsType commandPointsType;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LevelEndAudioAgent : MonoBehaviour
+{
+	public void DestroyLevelEndAudio()
+	{
+		Destroy(gameObject);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Learning : MonoBehaviour
+{
+	public void HideLearningScreen()
+	{
+		gameObject.SetActiveRecursively(false);
+	}
+}
