@@ -95,6 +95,11 @@ public class CharacterBase : MonoBehaviour
 			rigidbody.AddForce((myTransform.position - hitPosition).normalized * physicalForceForward + Vector3.up * physicalForceUp);
 		}
 		OnDeath(enemyTarget);
+		ZombiePoints zombiePoints = GetComponent<ZombiePoints>();
+		if (zombiePoints != null)
+		{
+			zombiePoints.ScoreKill();
+		}
 
 		if (canBeWounded && damageType == CountAreaDamage.DamageType.Bullet)
 		{

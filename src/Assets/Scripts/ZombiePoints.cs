@@ -10,4 +10,12 @@ public class ZombiePoints : MonoBehaviour
 		Explosive,
 		Giant
 	}
+
+	public ZombiePointsType zombiePointsType;
+
+	// A killed zombie scores by its kind.
+	public void ScoreKill()
+	{
+		ZombieScore.AddScore(GameSettings.GetZombiePointsValue(zombiePointsType));
+	}
 }

@@ -45,6 +45,11 @@ public class AnimalBase : MonoBehaviour
 		{
 			isDead = true;
 			isActive = false;
+			ZombiePoints zombiePoints = GetComponent<ZombiePoints>();
+			if (zombiePoints != null)
+			{
+				zombiePoints.ScoreKill();
+			}
 			if (animation != null && animation["death"] != null)
 			{
 				animation.CrossFade("death");
