@@ -471,6 +471,7 @@ namespace UnityEngine
 				inFixedUpdate = true;
 				Broadcast("FixedUpdate");
 				inFixedUpdate = false;
+				Physics.Fall(fixedDeltaTime);
 			}
 			Broadcast("Update");
 			RunCoroutines();

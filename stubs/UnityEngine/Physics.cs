@@ -108,7 +108,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Keeps its fields and the forces it was given; nothing moves it.
+	// Keeps its fields and the forces it was given; unless kinematic it falls until it touches a solid collider.
 	public sealed class Rigidbody : Component
 	{
 		public bool isKinematic { get; set; }
@@ -149,6 +149,7 @@ namespace UnityEngine
 	public class Physics
 	{
 		const int DefaultRaycastLayers = ~(1 << 2);
+		static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		internal static HashSet<(int, int)> contacts = new HashSet<(int, int)>();
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
@@ -308,6 +309,27 @@ namespace UnityEngine
 				return (nearest - s.center).sqrMagnitude <= s.radius * s.radius;
 			}
 			return a.box.Intersects(b.box);
+		}
+
+		// The physics step after FixedUpdate: gravity only, no other forces and no solver.
+		internal static void Fall(float dt)
+		{
+			List<Collider> solid = Colliders(~0).Where(c => !c.isTrigger).ToList();
+			foreach (Rigidbody body in EngineLoop.sceneObjects.Where(g => !g.gone && g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
+			{
+				if (body.isKinematic)
+				{
+					continue;
+				}
+				if (solid.Any(own => ReferenceEquals(own.host, body.host) && solid.Any(other => !ReferenceEquals(other.host, body.host)
+					&& !Related(own.transform, other.transform) && Overlap(own.GetShape(), other.GetShape()))))
+				{
+					body.velocity = Vector3.zero;
+					continue;
+				}
+				body.velocity = body.velocity + gravity * dt;
+				body.transform.position = body.transform.position + body.velocity * dt;
+			}
 		}
 
 		// After LateUpdate: pairs that start to overlap get OnTriggerEnter (one is a trigger) or OnCollisionEnter, both sides.
