@@ -20,6 +20,11 @@ public class InGameMenu : MonoBehaviour
 	public void BuyItem(int id)
 	{
 		PauseMenu pauseMenu = GameObject.FindGameObjectWithTag("Features").GetComponent<PauseMenu>();
+		// What the pause menu found usable when it opened: reinforcements below the squad's maximum, drops when no plane is on its way
+		if (items[id] == "Paratrooper" ? !pauseMenu.paratroopersUsable : items[id] != "Intelpack" && !pauseMenu.airsupportUsable)
+		{
+			return;
+		}
 		switch (items[id])
 		{
 			case "Paratrooper":
