@@ -22,7 +22,13 @@ static class Program
 		Register("MenuSocial", () => Menu<MenuSocial>());
 		Register("MenuStartMission", () => Menu<MenuStartMission>());
 		Register("MenuCemetary", () => Menu<MenuTemplate>());
-		Application.LoadLevel(args.Length > 0 ? args[0] : "MenuMain");
+		// MenuMain is the build's first scene: its start sets the game up (texts, save, prices) before a named scene opens.
+		Application.LoadLevel("MenuMain");
+		if (args.Length > 0)
+		{
+			EngineLoop.RunFrames(1);
+			Application.LoadLevel(args[0]);
+		}
 
 		string shown = "";
 		while (true)

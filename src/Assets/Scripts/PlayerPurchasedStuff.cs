@@ -107,6 +107,7 @@ public static class PlayerPurchasedStuff
 		SetTrainingValues();
 	}
 
+	// A bought item is saved at once with the currency paid for it (the upgrades menu saves nothing itself).
 	public static void AddItem(ItemType item)
 	{
 		itemCounts[(int)item]++;
@@ -115,6 +116,7 @@ public static class PlayerPurchasedStuff
 			SetTrainingValues();
 			SoldierStorage.SetPromotionsIfNeeded();
 		}
+		SaveSystem.Save();
 	}
 
 	public static int GetItemCount(ItemType item)
