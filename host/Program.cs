@@ -5,23 +5,14 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static readonly HashSet<string> builtScenes = new HashSet<string>();
 
 	static void Main(string[] args)
 	{
 		EngineLoop.Reset();
-		Register("MenuMain", BuildMenuMain);
-		Register("MenuUpgrades", BuildMenuUpgrades);
-		Register("LevelSelect", () => Menu<LevelSelectMenu>());
-		Register("MenuSingleMissions", () => Menu<MenuSingleMission>());
-		Register("MenuReset", () => Menu<MenuReset>());
-		Register("MenuCards", () => Menu<MenuCards>());
-		Register("MenuTopSoldiers", () => Menu<MenuTopSoldiers>());
-		Register("MenuSocial", () => Menu<MenuSocial>());
-		Register("MenuStartMission", () => Menu<MenuStartMission>());
-		Register("MenuCemetary", () => Menu<MenuTemplate>());
+		RegisterScenes();
 		// MenuMain is the build's first scene: its start sets the game up (texts, save, prices) before a named scene opens.
 		Application.LoadLevel("MenuMain");
 		if (args.Length > 0)
@@ -52,6 +43,21 @@ static class Program
 			}
 			Act(line.Trim());
 		}
+	}
+
+	// What the scenes that the scripts load by name hold (the menus drawn with OnGUI); the tests start from them too.
+	public static void RegisterScenes()
+	{
+		Register("MenuMain", BuildMenuMain);
+		Register("MenuUpgrades", BuildMenuUpgrades);
+		Register("LevelSelect", () => Menu<LevelSelectMenu>());
+		Register("MenuSingleMissions", () => Menu<MenuSingleMission>());
+		Register("MenuReset", () => Menu<MenuReset>());
+		Register("MenuCards", () => Menu<MenuCards>());
+		Register("MenuTopSoldiers", () => Menu<MenuTopSoldiers>());
+		Register("MenuSocial", () => Menu<MenuSocial>());
+		Register("MenuStartMission", () => Menu<MenuStartMission>());
+		Register("MenuCemetary", () => Menu<MenuTemplate>());
 	}
 
 	static void Register(string scene, Action build)

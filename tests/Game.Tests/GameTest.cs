@@ -36,19 +36,14 @@ public abstract class GameTest : IDisposable
 		Directory.Delete(dataFolder, true);
 	}
 
-	// What MainMenu.Start does on a first start, for tests that begin later in the game.
+	// The game started as the program starts it (MenuMain's start sets it up), for tests that begin later in the game;
+	// the scene is left empty for the test's own objects.
 	protected static void StartGame()
 	{
-		TextManager.LoadLanguage(LanguageDetect.getLanguageFileFromAutoDetect());
-		SaveSystem.Load();
-		SaveSystem.LoadSoldiers();
-		UseCommandPoints.Start();
-		UseDogTags.Start();
-		LevelStatics.gameMode = GameSettings.GameMode.Mission;
-		PlayerPurchasedStuff.Start();
-		SoldiersGlobalData.Start();
-		NamePool.init();
-		RankPool.init();
+		Program.RegisterScenes();
+		Application.LoadLevel("MenuMain");
+		EngineLoop.RunFrames(1);
+		Application.LoadLevel("");
 	}
 
 	// No script may have thrown: the engine, like Unity, logs a script's exception and goes on.

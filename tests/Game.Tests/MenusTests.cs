@@ -507,38 +507,8 @@ public class MenusTests : GameTest
 
 	static void RegisterMenus()
 	{
-		EngineLoop.RegisterScene("MenuMain", BuildMenuMain);
-		EngineLoop.RegisterScene("MenuUpgrades", () =>
-		{
-			MenuUpgrades menu = new GameObject("MenuUpgrades").AddComponent<MenuUpgrades>();
-			foreach (string child in new[] { "MoneyAmount", "DogTagsAmount" })
-			{
-				GameObject text = new GameObject(child);
-				text.AddComponent<GUIText>();
-				text.transform.parent = menu.transform;
-			}
-		});
-		EngineLoop.RegisterScene("LevelSelect", () => new GameObject("m").AddComponent<LevelSelectMenu>());
-		EngineLoop.RegisterScene("MenuSingleMissions", () => new GameObject("m").AddComponent<MenuSingleMission>());
-		EngineLoop.RegisterScene("MenuReset", () => new GameObject("m").AddComponent<MenuReset>());
+		Program.RegisterScenes();
 		EngineLoop.RegisterScene("Credits", () => Button("Back", new GameObject("BackButton").AddComponent<BackButton>(), "OnClick"));
-	}
-
-	static void BuildMenuMain()
-	{
-		new GameObject("LevelLoader").AddComponent<LevelLoad>().tag = "LevelLoader";
-		MainMenu menu = new GameObject("MainMenu").AddComponent<MainMenu>();
-		menu.useOnGUI = true;
-		menu.CampaignButton = Button("Play Campaign", menu, "LoadCampaign").transform;
-		menu.MissionsButton = Button("Missions", menu, "LoadMissions").transform;
-		Button("Extras", menu, "LoadExtras");
-		Button("Tutorial", menu, "LoadTutorial");
-		Button("Twitter", menu, "TwitterLink");
-		Button("Facebook", menu, "FacebookLink");
-		Button("EULA", menu, "EULALink");
-		GameObject exitDialog = new GameObject("ExitDialog");
-		Button("Quit game", menu, "AndroidQuit").transform.parent = exitDialog.transform;
-		menu.ExitDialog = EngineLoop.MakePrefab(exitDialog);
 	}
 
 	// Title, ten places and the level select logic, with the four star prefabs (a button with a number) it places.
