@@ -54,14 +54,4 @@ public static class AchievementAgent
 	{
 		ZombieLazaruses++;
 	}
-
-	public static void Reset()
-	{
-		Submitted.Clear();
-		SubmittedZombie.Clear();
-		ZombieChickenKills = 0;
-		ZombieLazaruses = 0;
-		AchievementsShown = 0;
-		ZombieLeaderboardsShown = 0;
-	}
 }

@@ -81,16 +81,6 @@ public static class IABAndroidAgent
 		DeInits++;
 	}
 
-	public static void Reset()
-	{
-		Requests.Clear();
-		Restores = 0;
-		DeInits = 0;
-		ownedItemIds.Clear();
-		noAdsOwned = false;
-		payNext = false;
-	}
-
 	private static bool Answer(string productId, int itemId)
 	{
 		PurchaseRequest request = new PurchaseRequest();

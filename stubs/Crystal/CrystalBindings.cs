@@ -12,9 +12,4 @@ public class CrystalBindings
 	{
 		CrystalUIActive = false;
 	}
-
-	public static void Reset()
-	{
-		CrystalUIActive = false;
-	}
 }

@@ -46,14 +46,6 @@ public class EtceteraAndroid
 		InterstitialAdsShown++;
 	}
 
-	public static void Reset()
-	{
-		ShownAlerts.Clear();
-		OpenAlerts.Clear();
-		BannerAdsShown = false;
-		InterstitialAdsShown = 0;
-	}
-
 	private static void Show(string title, string message, string[] buttons)
 	{
 		Alert alert = new Alert();

@@ -21,9 +21,4 @@ public class EtceteraAndroidManager : MonoBehaviour
 		}
 		return true;
 	}
-
-	public static void Reset()
-	{
-		alertButtonClickedEvent = null;
-	}
 }

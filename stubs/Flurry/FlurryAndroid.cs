@@ -32,11 +32,4 @@ public class FlurryAndroid
 		logged.isTimed = isTimed;
 		Events.Add(logged);
 	}
-
-	public static void Reset()
-	{
-		StartedSessions.Clear();
-		EndedSessions = 0;
-		Events.Clear();
-	}
 }

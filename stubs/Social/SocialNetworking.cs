@@ -65,13 +65,6 @@ public static class SocialNetworking
 		Record("Facebook", facebookLoggedIn, message, link, linkName, imageUrl, caption);
 	}
 
-	public static void Reset()
-	{
-		Posts.Clear();
-		twitterLoggedIn = false;
-		facebookLoggedIn = false;
-	}
-
 	private static void Record(string network, bool loggedIn, string message, string link, string linkName, string imageUrl, string caption)
 	{
 		Post post = new Post();

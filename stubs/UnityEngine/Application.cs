@@ -9,27 +9,18 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		Android,
-		IPhonePlayer,
-		WindowsEditor,
-		LinuxPlayer
+		Android
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 
 	public enum SystemLanguage
 	{
-		English,
-		Finnish,
-		French,
-		German,
-		Spanish,
-		Unknown
+		English
 	}
 
 	public sealed class Application
@@ -219,11 +210,6 @@ namespace UnityEngine
 			Set(key, value);
 		}
 
-		public static float GetFloat(string key)
-		{
-			return Get(key, 0f);
-		}
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			return Get(key, defaultValue);
@@ -247,11 +233,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value)
 		{
 			Set(key, value ?? "");
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
 		}
 
 		public static void DeleteKey(string key)
@@ -280,11 +261,6 @@ namespace UnityEngine
 		public static void Log(object message)
 		{
 			EngineLoop.Log.Add(message == null ? "Null" : message.ToString());
-		}
-
-		public static void LogWarning(object message)
-		{
-			EngineLoop.Log.Add("Warning: " + (message == null ? "Null" : message.ToString()));
 		}
 
 		public static void LogError(object message)

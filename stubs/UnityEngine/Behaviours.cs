@@ -68,11 +68,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public void Invoke(string methodName, float time)
-		{
-			EngineLoop.invokes.Add(new EngineLoop.PendingCall { target = this, method = methodName, due = EngineLoop.time + time });
-		}
 	}
 
 	public sealed class Coroutine
@@ -209,18 +204,10 @@ namespace UnityEngine
 		public const float FrameTime = 0.02f;
 		const int Seed = 12345;
 
-		internal struct PendingCall
-		{
-			internal MonoBehaviour target;
-			internal string method;
-			internal double due;
-		}
-
 		internal static List<GameObject> sceneObjects = new List<GameObject>();
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static List<Object> assets = new List<Object>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		internal static List<PendingCall> invokes = new List<PendingCall>();
 		static List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
 		internal static bool buildingAsset;
 		static bool inFrame;
@@ -293,7 +280,6 @@ namespace UnityEngine
 			behaviours.Clear();
 			assets.Clear();
 			coroutines.Clear();
-			invokes.Clear();
 			destroys.Clear();
 			Physics.contacts.Clear();
 			scenes.Clear();
@@ -544,17 +530,6 @@ namespace UnityEngine
 				}
 			}
 			coroutines.RemoveAll(c => c.done);
-			foreach (PendingCall call in invokes.ToArray())
-			{
-				if (call.due <= time + 1e-5)
-				{
-					invokes.Remove(call);
-					if (!call.target.gone && !call.target.host.isAsset)
-					{
-						Messages.Send(call.target, call.method);
-					}
-				}
-			}
 		}
 
 		internal static void QueueDestroy(Object obj, float t)
@@ -689,7 +664,6 @@ namespace UnityEngine
 						}
 					}
 					destroys.RemoveAll(d => d.Key.gone);
-					invokes.RemoveAll(call => call.target.gone);
 					coroutines.RemoveAll(c => c.owner.gone);
 					Physics.contacts.Clear();
 					loadedLevelName = pendingName;
@@ -746,11 +720,6 @@ namespace UnityEngine
 		{
 			get { return EngineLoop.timeScale; }
 			set { EngineLoop.timeScale = value; }
-		}
-
-		public static int frameCount
-		{
-			get { return EngineLoop.frameCount; }
 		}
 	}
 }

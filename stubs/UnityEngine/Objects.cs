@@ -200,11 +200,6 @@ namespace UnityEngine
 			return host.GetComponentsInChildren<T>();
 		}
 
-		public T[] GetComponents<T>() where T : Component
-		{
-			return host.components.OfType<T>().ToArray();
-		}
-
 		public Renderer renderer
 		{
 			get { return GetComponent<Renderer>(); }

@@ -172,17 +172,6 @@ namespace UnityEngine
 			return Cast(origin, direction, out hitInfo, distance, layerMask);
 		}
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius)
-		{
-			return OverlapSphere(position, radius, DefaultRaycastLayers);
-		}
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
-		{
-			Shape probe = new Shape { sphere = true, center = position, radius = radius, box = new Bounds(position, Vector3.one * (2f * radius)) };
-			return Colliders(layerMask).Where(c => Overlap(probe, c.GetShape())).ToArray();
-		}
-
 		static IEnumerable<Collider> Colliders(int layerMask)
 		{
 			foreach (GameObject g in EngineLoop.sceneObjects.ToArray())

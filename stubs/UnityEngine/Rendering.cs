@@ -177,8 +177,7 @@ namespace UnityEngine
 
 	public enum WrapMode
 	{
-		Once,
-		Loop
+		Once
 	}
 
 	// One animation by name: what plays, at what speed, layer and wrap mode.
@@ -188,11 +187,6 @@ namespace UnityEngine
 		internal string stateName;
 		internal AnimationClip clip;
 		internal bool playing;
-
-		public string name
-		{
-			get { return stateName; }
-		}
 
 		public float speed { get; set; } = 1f;
 
@@ -352,11 +346,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			playing = false;
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-			playing = true;
 		}
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
