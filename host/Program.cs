@@ -72,7 +72,7 @@ public static class Program
 	}
 
 	// An EZ GUI button that calls the given method of the script when pressed.
-	static UIActionBtn Button(string text, MonoBehaviour script, string method)
+	public static UIActionBtn Button(string text, MonoBehaviour script, string method)
 	{
 		UIActionBtn button = new GameObject(text).AddComponent<UIActionBtn>();
 		button.Text = text;

@@ -508,7 +508,7 @@ public class MenusTests : GameTest
 	static void RegisterMenus()
 	{
 		Program.RegisterScenes();
-		EngineLoop.RegisterScene("Credits", () => Button("Back", new GameObject("BackButton").AddComponent<BackButton>(), "OnClick"));
+		EngineLoop.RegisterScene("Credits", () => Program.Button("Back", new GameObject("BackButton").AddComponent<BackButton>(), "OnClick"));
 	}
 
 	// Title, ten places and the level select logic, with the four star prefabs (a button with a number) it places.
@@ -539,15 +539,6 @@ public class MenusTests : GameTest
 		logic.Star1 = stars[1];
 		logic.Star2 = stars[2];
 		logic.Star3 = stars[3];
-	}
-
-	static UIActionBtn Button(string text, MonoBehaviour script, string method)
-	{
-		UIActionBtn button = new GameObject(text).AddComponent<UIActionBtn>();
-		button.Text = text;
-		button.scriptWithMethodToInvoke = script;
-		button.methodToInvoke = method;
-		return button;
 	}
 
 	// Clicks the OnGUI button with this label, else presses the EZ GUI button with it, and lets the screen settle.
