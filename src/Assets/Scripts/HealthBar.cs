@@ -4,7 +4,6 @@ public class HealthBar : MonoBehaviour
 {
 	public Transform bar;
 	public float visibleTime = 2f;
-	public float fraction = 1f;
 
 	private float visibleCounter;
 	private bool isDeath;
@@ -23,11 +22,10 @@ public class HealthBar : MonoBehaviour
 
 	public void UpdateHealthBar(float fraction)
 	{
-		this.fraction = Mathf.Clamp01(fraction);
 		if (bar != null)
 		{
 			Vector3 scale = bar.localScale;
-			scale.x = this.fraction;
+			scale.x = Mathf.Clamp01(fraction);
 			bar.localScale = scale;
 		}
 	}
