@@ -78,7 +78,7 @@ public class Airsupport : MonoBehaviour
 
 			if (!soldiers[i].GetComponent<CharacterBase>().isDead && health.hitPoints < originalHitPoints)
 			{
-				health.SetHitPoints(Mathf.Min(health.hitPoints + originalHitPoints * share, originalHitPoints));
+				health.hitPoints = Mathf.Min(health.hitPoints + originalHitPoints * share, originalHitPoints);
 			}
 		}
 	}
