@@ -38,7 +38,7 @@ namespace UnityEngine
 		{
 			if (gone || host.isAsset || !host.activeInHierarchy)
 			{
-				EngineLoop.Log.Add("Error: Coroutine couldn't be startDone because the game object '" + name + "' is inactive!");
+				EngineLoop.Log.Add("Error: Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			Coroutine c = new Coroutine { owner = this, routine = routine };
@@ -52,7 +52,7 @@ namespace UnityEngine
 			MethodInfo m = Messages.Find(GetType(), methodName, false);
 			if (m is null)
 			{
-				EngineLoop.Log.Add("Error: Coroutine '" + methodName + "' couldn't be startDone!");
+				EngineLoop.Log.Add("Error: Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
