@@ -41,18 +41,12 @@ public class UIButton : MonoBehaviour, IUIObject
 
 	void Awake()
 	{
-		if (renderCamera == null)
-		{
-			renderCamera = Camera.main;
-		}
+		UpdateCamera();
 	}
 
 	void Start()
 	{
-		if (renderCamera == null)
-		{
-			renderCamera = Camera.main;
-		}
+		UpdateCamera();
 	}
 
 	public void SetControlState(CONTROL_STATE s)
