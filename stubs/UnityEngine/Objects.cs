@@ -334,7 +334,7 @@ namespace UnityEngine
 		void SetActive(bool state, bool recursive)
 		{
 			List<GameObject> all = Subtree();
-			bool[] before = all.Select(g => g.activeInHierarchy).ToArray();
+			bool[] before = Transform.ActiveStates(all);
 			foreach (GameObject g in recursive ? all : new List<GameObject> { this })
 			{
 				g.activeSelf = state;

@@ -107,7 +107,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool[] ActiveStates(List<GameObject> all)
+		internal static bool[] ActiveStates(List<GameObject> all)
 		{
 			bool[] states = new bool[all.Count];
 			for (int i = 0; i < all.Count; i++)
