@@ -303,15 +303,15 @@ namespace UnityEngine
 		// The physics step after FixedUpdate: gravity only, no other forces and no solver.
 		internal static void Fall(float dt)
 		{
-			List<Collider> solid = Colliders(~0).Where(c => !c.isTrigger).ToList();
-			foreach (Rigidbody body in EngineLoop.sceneObjects.Where(g => !g.gone && g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
+			Rigidbody[] falling = EngineLoop.sceneObjects.Where(g => !g.gone && g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).Where(b => !b.isKinematic).ToArray();
+			if (falling.Length == 0)
 			{
-				if (body.isKinematic)
-				{
-					continue;
-				}
-				if (solid.Any(own => ReferenceEquals(own.host, body.host) && solid.Any(other => !ReferenceEquals(other.host, body.host)
-					&& !Related(own.transform, other.transform) && Overlap(own.GetShape(), other.GetShape()))))
+				return;
+			}
+			List<Collider> solid = Colliders(~0).Where(c => !c.isTrigger).ToList();
+			foreach (Rigidbody body in falling)
+			{
+				if (Rests(body.host, solid))
 				{
 					body.velocity = Vector3.zero;
 					continue;
@@ -319,6 +319,24 @@ namespace UnityEngine
 				body.velocity = body.velocity + gravity * dt;
 				body.transform.position = body.transform.position + body.velocity * dt;
 			}
+		}
+
+		// One of the object's solid colliders touches a solid collider of an object outside its own line of parents and children.
+		static bool Rests(GameObject g, List<Collider> solid)
+		{
+			foreach (Collider own in solid)
+			{
+				if (!ReferenceEquals(own.host, g))
+				{
+					continue;
+				}
+				Shape shape = own.GetShape();
+				if (solid.Any(other => !ReferenceEquals(other.host, g) && !Related(own.transform, other.transform) && Overlap(shape, other.GetShape())))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		// After LateUpdate: pairs that start to overlap get OnTriggerEnter (one is a trigger) or OnCollisionEnter, both sides.
