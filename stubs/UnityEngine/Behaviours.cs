@@ -554,10 +554,17 @@ namespace UnityEngine
 				{
 					DestroyNow(d.Key);
 				}
+				RemoveGone();
 			}
 		}
 
-		// OnDisable and OnDestroy, then the object (and all below it) is gone and compares equal to null.
+		static void RemoveGone()
+		{
+			sceneObjects.RemoveAll(g => g.gone);
+			behaviours.RemoveAll(b => b.gone);
+		}
+
+		// OnDisable and OnDestroy, then the object (and all below it) is gone and compares equal to null; the caller runs RemoveGone after the batch.
 		internal static void DestroyNow(Object o)
 		{
 			if (o.gone)
@@ -595,8 +602,6 @@ namespace UnityEngine
 				{
 					MarkDestroyed(part);
 				}
-				sceneObjects.RemoveAll(x => x.gone);
-				behaviours.RemoveAll(x => x.gone);
 			}
 			else if (o is Component c)
 			{
@@ -618,7 +623,6 @@ namespace UnityEngine
 				}
 				c.host.components.Remove(c);
 				c.gone = true;
-				behaviours.RemoveAll(x => x.gone);
 			}
 			else
 			{
@@ -663,6 +667,7 @@ namespace UnityEngine
 							DestroyNow(g);
 						}
 					}
+					RemoveGone();
 					destroys.RemoveAll(d => d.Key.gone);
 					coroutines.RemoveAll(c => c.owner.gone);
 					Physics.contacts.Clear();
