@@ -190,7 +190,7 @@ public static class Program
 			EngineLoop.PressKey(KeyCode.Escape);
 			return;
 		}
-		if (EtceteraAndroid.CurrentAlert != null && EtceteraAndroidManager.AnswerAlert(line))
+		if (EtceteraAndroidManager.AnswerAlert(line))
 		{
 			return;
 		}
