@@ -165,13 +165,12 @@ namespace UnityEngine
 		public string text { get; set; } = "";
 	}
 
+	// A blank clip (animations are not shipped): no length.
 	public sealed class AnimationClip : Object
 	{
-		internal float clipLength = 0f;
-
 		public float length
 		{
-			get { return clipLength; }
+			get { return 0f; }
 		}
 	}
 
@@ -289,12 +288,12 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		public float startLifetime { get; set; } = 5f;
-		internal float durationValue = 5f;
 		internal bool playing;
 
+		// Unity's default.
 		public float duration
 		{
-			get { return durationValue; }
+			get { return 5f; }
 		}
 
 		public void Play()
@@ -308,13 +307,12 @@ namespace UnityEngine
 		}
 	}
 
+	// A blank clip (sounds are not shipped): no length.
 	public sealed class AudioClip : Object
 	{
-		internal float clipLength = 0f;
-
 		public float length
 		{
-			get { return clipLength; }
+			get { return 0f; }
 		}
 	}
 
