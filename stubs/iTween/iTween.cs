@@ -173,11 +173,11 @@ public class iTween : MonoBehaviour
 	// The share of the way done at percentage p, by iTween's easing curves (easeOutExpo when none is given).
 	private float Ease(float p)
 	{
-		if (easeType is EaseType && (EaseType)easeType == EaseType.spring)
+		if (easeType is EaseType.spring)
 		{
 			return (MathF.Sin(p * MathF.PI * (0.2f + 2.5f * p * p * p)) * MathF.Pow(1f - p, 2.2f) + p) * (1f + (1.2f * (1f - p)));
 		}
-		if (easeType is EaseType && (EaseType)easeType == EaseType.easeOutBounce)
+		if (easeType is EaseType.easeOutBounce)
 		{
 			if (p < 1f / 2.75f)
 			{
