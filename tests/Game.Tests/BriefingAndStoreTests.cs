@@ -16,10 +16,6 @@ public class BriefingAndStoreTests : GameTest
 		SoldierStorage.AddDeadSoldier(dead);
 		Cards.CollectCard(0);
 		Cards.CollectCard(2);
-		EngineLoop.RegisterScene("MenuStartMission", () => new GameObject("Menu").AddComponent<MenuStartMission>());
-		EngineLoop.RegisterScene("MenuCards", () => new GameObject("Menu").AddComponent<MenuCards>());
-		EngineLoop.RegisterScene("MenuCemetary", () => new GameObject("Menu").AddComponent<MenuTemplate>());
-		EngineLoop.RegisterScene("MenuTopSoldiers", () => new GameObject("Menu").AddComponent<MenuTopSoldiers>());
 		Application.LoadLevel("MenuStartMission");
 		EngineLoop.RunFrames(1);
 
@@ -44,7 +40,7 @@ public class BriefingAndStoreTests : GameTest
 	[Fact]
 	public void SocialScreenLogsInPostsAndLogsOut()
 	{
-		EngineLoop.RegisterScene("MenuSocial", () => new GameObject("Menu").AddComponent<MenuSocial>());
+		Program.RegisterScenes();
 		Application.LoadLevel("MenuSocial");
 		EngineLoop.RunFrames(1);
 
