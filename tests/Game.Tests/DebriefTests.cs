@@ -74,12 +74,11 @@ public class DebriefTests : GameTest
 		ZombieScore.SetHighScore(30000);
 		LoadZombieLevel();
 		ZombieScore.AddScore(45000);
-		GameObject pause = Tagged("ZombiePauseMenu", "ZombiePauseMenu");
-		ZombiePauseMenu pauseMenu = pause.AddComponent<ZombiePauseMenu>();
-		pauseMenu.scoreTextGO = Text("PauseScore", pause.transform).gameObject;
-		pauseMenu.highScoreTextGo = Text("PauseHighScore", pause.transform).gameObject;
-		pauseMenu.waveTextGO = Text("PauseWave", pause.transform).gameObject;
-		Button("Close", pause.transform, pauseMenu);
+		ZombiePauseMenu pauseMenu = Make<ZombiePauseMenu>("ZombiePauseMenu", "ZombiePauseMenu");
+		pauseMenu.scoreTextGO = Text("PauseScore", pauseMenu.transform).gameObject;
+		pauseMenu.highScoreTextGo = Text("PauseHighScore", pauseMenu.transform).gameObject;
+		pauseMenu.waveTextGO = Text("PauseWave", pauseMenu.transform).gameObject;
+		Button("Close", pauseMenu.transform, pauseMenu);
 		EngineLoop.RunFrames(1);
 		Assert.True(PauseGame.IsPaused());
 		Assert.Equal("45000 30000 Wave: 0", Find<SpriteText>("PauseScore").Text + " " + Find<SpriteText>("PauseHighScore").Text + " " + Find<SpriteText>("PauseWave").Text);
@@ -122,7 +121,7 @@ public class DebriefTests : GameTest
 	[Fact]
 	public void ZombieChickenRunsToTheSoldierAndExplodes()
 	{
-		Tagged("Features", "Features").AddComponent<CountAreaDamage>();
+		Make<CountAreaDamage>("Features", "Features");
 		CharacterSoldier soldier = InLevelSoldier("Soldier", new Vector3(20f, 0f, 0f));
 		GameObject chicken = new GameObject("Chicken");
 		chicken.AddComponent<Animation>();
@@ -172,20 +171,19 @@ public class DebriefTests : GameTest
 	// A level with one soldier per active soldier; no enemies, so the mission is accomplished at the first check.
 	static void BuildLevel()
 	{
-		GameObject camera = Tagged("Camera", "MainCamera");
-		camera.AddComponent<Camera>();
+		GameObject camera = Make<Camera>("Camera", "MainCamera").gameObject;
 		camera.AddComponent<CameraFollowTarget>();
 		camera.AddComponent<CameraZoom>();
-		Tagged("LevelLoader", "LevelLoader").AddComponent<LevelLoad>();
-		Tagged("Settings", "Settings").AddComponent<LevelSettings>();
-		GameObject features = Tagged("Features", "Features");
-		Text("Notification", features.transform);
-		features.AddComponent<NotificationManagerEZ>();
+		Make<LevelLoad>("LevelLoader", "LevelLoader");
+		Make<LevelSettings>("Settings", "Settings");
+		Transform features = Make<Transform>("Features", "Features");
+		Text("Notification", features);
+		features.gameObject.AddComponent<NotificationManagerEZ>();
 		foreach (SoldierStorage.SoldierData data in SoldierStorage.activeSoldiers)
 		{
 			InLevelSoldier(data.name, Vector3.zero).gameObject.AddComponent<SoldierStatics>().SetID(data.id);
 		}
-		LevelEndCheck end = Tagged("LevelEnd", "LevelEnd").AddComponent<LevelEndCheck>();
+		LevelEndCheck end = Make<LevelEndCheck>("LevelEnd", "LevelEnd");
 		end.levelEndMode = new[] { LevelEndCheck.LevelEndModes.KillAllEnemies };
 		end.levelEndWinAudio = EngineLoop.MakePrefab(new GameObject("WinAudio"));
 	}
@@ -193,7 +191,7 @@ public class DebriefTests : GameTest
 	// The Debrief scene as MenuDebrief finds it.
 	static void BuildDebrief()
 	{
-		Tagged("LevelLoader", "LevelLoader").AddComponent<LevelLoad>();
+		Make<LevelLoad>("LevelLoader", "LevelLoader");
 		Transform root = new GameObject("DebriefScene").transform;
 		MenuDebrief debrief = Node("Debrief", root).AddComponent<MenuDebrief>();
 		debrief.levelStartSoldier = debrief.tombStone = debrief.deltaForce = debrief.machineGunner = debrief.medic = debrief.airborne = debrief.grenadier = SoldierPrefab();
@@ -238,10 +236,10 @@ public class DebriefTests : GameTest
 	// A zombie level as ZombieEndCheck, ZombieDebrief, ZombiePauseMenu and InGameButtons find it.
 	static void BuildZombieLevel()
 	{
-		Tagged("Features", "Features").AddComponent<SoldierMove>();
-		Tagged("LevelLoader", "LevelLoader").AddComponent<LevelLoad>();
+		Make<SoldierMove>("Features", "Features");
+		Make<LevelLoad>("LevelLoader", "LevelLoader");
 		InLevelSoldier("Soldier", Vector3.zero);
-		Transform root = Tagged("InGame", "InGameButtons").transform;
+		Transform root = Make<Transform>("InGame", "InGameButtons");
 		Node("Buttons", root).AddComponent<InGameButtons>();
 		foreach (string button in new[] { "HqButton", "MapButton", "GrenadeButton", "BazookaButton", "AirStrikeButton" })
 		{
@@ -266,7 +264,7 @@ public class DebriefTests : GameTest
 		debrief.newHighScoreText = Shown(Node("NewHighScoreText", field)).transform;
 		debrief.newHighScoreImage = Shown(Node("NewHighScoreImage", field)).transform;
 		panel.active = true;
-		ZombieEndCheck end = Tagged("LevelEnd", "LevelEnd").AddComponent<ZombieEndCheck>();
+		ZombieEndCheck end = Make<ZombieEndCheck>("LevelEnd", "LevelEnd");
 		end.zombieDebrief = debrief;
 		end.levelEndLoseAudio = EngineLoop.MakePrefab(new GameObject("LoseAudio"));
 		end.waves = new[] { EngineLoop.MakePrefab(new GameObject("Wave")).AddComponent<EnemyWave>().transform };
@@ -274,17 +272,10 @@ public class DebriefTests : GameTest
 
 	static CharacterSoldier InLevelSoldier(string name, Vector3 position)
 	{
-		GameObject soldier = Tagged(name, "Soldier");
+		GameObject soldier = Make<Transform>(name, "Soldier").gameObject;
 		soldier.transform.position = position;
 		soldier.AddComponent<Animation>();
 		soldier.AddComponent<Health>().hitPoints = 30f;
 		return soldier.AddComponent<CharacterSoldier>();
-	}
-
-	static GameObject Tagged(string name, string tag)
-	{
-		GameObject tagged = new GameObject(name);
-		tagged.tag = tag;
-		return tagged;
 	}
 }

@@ -46,6 +46,29 @@ public abstract class GameTest : IDisposable
 		Application.LoadLevel("");
 	}
 
+	// A new object with the component (the one it has, for Transform), tagged and placed under the parent.
+	protected static T Make<T>(string name, string tag = "Untagged", Transform parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.tag = tag;
+		go.transform.parent = parent;
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	// A new object shown with the material named after it.
+	protected static MeshRenderer Rendered(string name, Transform parent = null)
+	{
+		MeshRenderer renderer = Make<MeshRenderer>(name, "Untagged", parent);
+		renderer.material = (Material)Resources.Load(name);
+		return renderer;
+	}
+
+	// The part's object and its children taken out of the scene as a prefab for Instantiate.
+	protected static Transform Prefab(Component part)
+	{
+		return EngineLoop.MakePrefab(part.gameObject).transform;
+	}
+
 	// No script may have thrown: the engine, like Unity, logs a script's exception and goes on.
 	protected static void AssertNoScriptErrors()
 	{

@@ -25,12 +25,12 @@ public class InLevelTests : GameTest
 		Make<SpriteText>("Notification", "Untagged", features.transform);
 		features.AddComponent<NotificationManagerEZ>();
 		soldierShoot = features.AddComponent<SoldierShoot>();
-		soldierShoot.airStrikeHitPositionIndicator = Prefab(Make<ParticleEmitter>("Indicator").gameObject);
-		soldierShoot.specialWeaponMeterPrefab = Prefab(Make<GUITexture>("Meter").gameObject);
+		soldierShoot.airStrikeHitPositionIndicator = Prefab(Make<ParticleEmitter>("Indicator"));
+		soldierShoot.specialWeaponMeterPrefab = Prefab(Make<GUITexture>("Meter"));
 		features.AddComponent<Map>();
 		pauseMenu = features.AddComponent<PauseMenu>();
 		features.AddComponent<Airsupport>();
-		features.AddComponent<Paratroopers>().paratrooperPrefab = Prefab(new GameObject("Paratrooper"));
+		features.AddComponent<Paratroopers>().paratrooperPrefab = Prefab(Make<Transform>("Paratrooper"));
 		features.AddComponent<SoldierMove>();
 		features.AddComponent<SoldierSeparator>();
 		Make<LevelEndCheck>("LevelEnd", "LevelEnd").levelEndMode = new[] { LevelEndCheck.LevelEndModes.DestroyAllEnemyBuildings };
@@ -54,7 +54,7 @@ public class InLevelTests : GameTest
 
 		Transform hq = Make<Transform>("HQ");
 		InGameMenuMove menuMove = Make<InGameMenuMove>("HqMenu", "Untagged", hq);
-		menuMove.background = Prefab(Rendered("Background").gameObject);
+		menuMove.background = Prefab(Rendered("Background"));
 		Button("BackButton", menuMove, "HideHQ");
 		Button("AbandonButton", pauseMenu, "AbandonMission");
 		ListPopulatorInGame populator = Make<ListPopulatorInGame>("StoreLogic", "Untagged", hq);
@@ -63,26 +63,6 @@ public class InLevelTests : GameTest
 		storeList = Make<UIScrollList>("ItemList", "Untagged", hq);
 		populator.gameObject.AddComponent<InGameMenu>().itemList = storeList;
 		EngineLoop.RunSeconds(1f);
-	}
-
-	static T Make<T>(string name, string tag = "Untagged", Transform parent = null) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.tag = tag;
-		go.transform.parent = parent;
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static Transform Prefab(GameObject go)
-	{
-		return EngineLoop.MakePrefab(go).transform;
-	}
-
-	static MeshRenderer Rendered(string name, Transform parent = null)
-	{
-		MeshRenderer renderer = Make<MeshRenderer>(name, "Untagged", parent);
-		renderer.material = (Material)Resources.Load(name);
-		return renderer;
 	}
 
 	static UIActionBtn Button(string name, MonoBehaviour script, string method)
@@ -241,9 +221,9 @@ public class InLevelTests : GameTest
 	{
 		BuildLevel(0);
 		GameButtons gameButtons = Make<GameButtons>("GameButtons");
-		gameButtons.uiMap = Prefab(Make<UIButtonsState>("UiMap").gameObject.AddComponent<GUITexture>().gameObject);
-		gameButtons.uiPause = Prefab(Make<UIButtonsState>("UiPause").gameObject.AddComponent<GUITexture>().gameObject);
-		gameButtons.uiSpecialWeapon = Prefab(Make<UIButtonsStateSpecial>("UiSpecial").gameObject.AddComponent<GUITexture>().gameObject);
+		gameButtons.uiMap = Prefab(Make<UIButtonsState>("UiMap").gameObject.AddComponent<GUITexture>());
+		gameButtons.uiPause = Prefab(Make<UIButtonsState>("UiPause").gameObject.AddComponent<GUITexture>());
+		gameButtons.uiSpecialWeapon = Prefab(Make<UIButtonsStateSpecial>("UiSpecial").gameObject.AddComponent<GUITexture>());
 		EngineLoop.RunFrames(1);
 		EngineLoop.Touch(new Vector2(780f, 20f), TouchPhase.Began);
 		EngineLoop.RunFrames(1);

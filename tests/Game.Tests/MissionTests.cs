@@ -491,9 +491,9 @@ public class MissionTests : GameTest
 		paratrooper.AddComponent<BoxCollider>();
 		Paratrooper script = paratrooper.AddComponent<Paratrooper>();
 		script.puffPrefab = Prefab("Puff");
-		script.soldierTransform = Part(prefab, "SoldierModel").transform;
-		script.weaponTransform = Part(prefab, "WeaponModel").transform;
-		Part(prefab, "parachute").AddComponent<Animation>();
+		script.soldierTransform = Rendered("SoldierModel", prefab).transform;
+		script.weaponTransform = Rendered("WeaponModel", prefab).transform;
+		Rendered("parachute", prefab).gameObject.AddComponent<Animation>();
 		Transform soldier = Prefab("Soldier");
 		soldier.tag = "Soldier";
 		soldier.gameObject.AddComponent<CharacterController>();
@@ -502,14 +502,6 @@ public class MissionTests : GameTest
 		soldier.gameObject.AddComponent<CharacterSoldier>();
 		script.soldierPrefab = soldier;
 		return prefab;
-	}
-
-	static GameObject Part(Transform parent, string name)
-	{
-		GameObject part = new GameObject(name);
-		part.transform.parent = parent;
-		part.AddComponent<Renderer>().material = (Material)Resources.Load(name);
-		return part;
 	}
 
 	[Fact]

@@ -22,26 +22,6 @@ public class TurretsAndExplosionsTests : GameTest
 		ground.center = new Vector3(0f, -0.5f, 0f);
 	}
 
-	static T Make<T>(string name, string tag = "Untagged", Transform parent = null) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.tag = tag;
-		go.transform.parent = parent;
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static Transform Prefab(Component part)
-	{
-		return EngineLoop.MakePrefab(part.gameObject).transform;
-	}
-
-	static MeshRenderer Rendered(string name, Transform parent = null)
-	{
-		MeshRenderer renderer = Make<MeshRenderer>(name, "Untagged", parent);
-		renderer.material = (Material)Resources.Load(name);
-		return renderer;
-	}
-
 	static Transform Effect(string name)
 	{
 		ParticleEmitter effect = Make<ParticleEmitter>(name);
