@@ -383,9 +383,8 @@ static class EzScene
 	// An EZ GUI button named after the method it invokes on the script.
 	internal static UIActionBtn Button(string method, Transform parent, MonoBehaviour script)
 	{
-		UIActionBtn button = Node(method, parent).AddComponent<UIActionBtn>();
-		button.scriptWithMethodToInvoke = script;
-		button.methodToInvoke = method;
+		UIActionBtn button = Program.Button(method, script, method);
+		button.transform.parent = parent;
 		return button;
 	}
 

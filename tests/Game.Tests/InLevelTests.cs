@@ -42,12 +42,12 @@ public class InLevelTests : GameTest
 		MapMove map = Make<MapMove>("MapView", "Untagged", hud);
 		map.titleText = Make<SpriteText>("Title");
 		map.objectivesText = Make<SpriteText>("Objectives");
-		Button("HqButton", null, null);
-		Button("MapButton", buttons, "MapClicked");
-		Button("GrenadeButton", buttons, "GranadeClicked");
-		Button("BazookaButton", buttons, "BazookaClicked");
-		Button("AirStrikeButton", buttons, "AirStrikeClicked");
-		Button("IntelButton", buttons, "IntelPackClicked");
+		Program.Button("HqButton", null, null);
+		Program.Button("MapButton", buttons, "MapClicked");
+		Program.Button("GrenadeButton", buttons, "GranadeClicked");
+		Program.Button("BazookaButton", buttons, "BazookaClicked");
+		Program.Button("AirStrikeButton", buttons, "AirStrikeClicked");
+		Program.Button("IntelButton", buttons, "IntelPackClicked");
 		CommandPointsBarInGameButtons bar = Make<CommandPointsBarInGameButtons>("CommandPointsBar", "Untagged", Make<Transform>("BarRoot"));
 		cpDigits = bar.commandPointsSpriteTexts = Digits(8, bar.transform);
 		dogTagDigits = bar.dogTagsSpriteTexts = Digits(2, bar.transform);
@@ -55,22 +55,14 @@ public class InLevelTests : GameTest
 		Transform hq = Make<Transform>("HQ");
 		InGameMenuMove menuMove = Make<InGameMenuMove>("HqMenu", "Untagged", hq);
 		menuMove.background = Prefab(Rendered("Background"));
-		Button("BackButton", menuMove, "HideHQ");
-		Button("AbandonButton", pauseMenu, "AbandonMission");
+		Program.Button("BackButton", menuMove, "HideHQ");
+		Program.Button("AbandonButton", pauseMenu, "AbandonMission");
 		ListPopulatorInGame populator = Make<ListPopulatorInGame>("StoreLogic", "Untagged", hq);
 		UIListItemContainer row = ((GameObject)Resources.Load("StoreListItem", typeof(GameObject))).GetComponent<UIListItemContainer>();
 		populator.listItem = new[] { row, row };
 		storeList = Make<UIScrollList>("ItemList", "Untagged", hq);
 		populator.gameObject.AddComponent<InGameMenu>().itemList = storeList;
 		EngineLoop.RunSeconds(1f);
-	}
-
-	static UIActionBtn Button(string name, MonoBehaviour script, string method)
-	{
-		UIActionBtn button = Make<UIActionBtn>(name);
-		button.scriptWithMethodToInvoke = script;
-		button.methodToInvoke = method;
-		return button;
 	}
 
 	static SpriteText[] Digits(int count, Transform bar)
