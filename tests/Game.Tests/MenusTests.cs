@@ -230,9 +230,7 @@ public class MenusTests : GameTest
 	public void LevelSelectOffersAllLevelsInDebugModeElseOnlyReachedOnes()
 	{
 		MenuProperties.levelProgress = 3;
-		RegisterMenus();
-		Application.LoadLevel("LevelSelect");
-		EngineLoop.RunFrames(1);
+		Open("LevelSelect");
 		Assert.Contains("30", Buttons());
 
 		Click("Debug mode is ON");
@@ -249,9 +247,7 @@ public class MenusTests : GameTest
 	public void SingleMissionsOfferReachedLevels()
 	{
 		MenuProperties.levelProgress = 3;
-		RegisterMenus();
-		Application.LoadLevel("MenuSingleMissions");
-		EngineLoop.RunFrames(1);
+		Open("MenuSingleMissions");
 		Assert.Equal(new[] { "1", "2", "3", "Back" }, Buttons());
 
 		Click("3");
@@ -336,9 +332,7 @@ public class MenusTests : GameTest
 		SoldierStorage.AddLivingSoldier(new SoldierStorage.SoldierData { id = 1, name = "Smith" });
 		SaveSystem.Save();
 		SaveSystem.SaveSoldiers();
-		RegisterMenus();
-		Application.LoadLevel("MenuReset");
-		EngineLoop.RunFrames(1);
+		Open("MenuReset");
 
 		Click(button);
 		Assert.Equal("MenuMain", Application.loadedLevelName);
@@ -368,7 +362,7 @@ public class MenusTests : GameTest
 		StartGame();
 		MenuProperties.levelProgress = 6;
 		CommandPoints.SetCommandPoints(30000);
-		StartMenuUpgrades();
+		Open("MenuUpgrades");
 		Assert.Equal("Command Points: 30000", GameObject.Find("MoneyAmount").guiText.text);
 
 		Click("Machine Gunner (6000CP)");
@@ -393,7 +387,7 @@ public class MenusTests : GameTest
 		StartGame();
 		CommandPoints.SetCommandPoints(cp);
 		DogTags.SetDogTags(dogTags);
-		StartMenuUpgrades();
+		Open("MenuUpgrades");
 
 		Click(button);
 
@@ -407,7 +401,7 @@ public class MenusTests : GameTest
 	{
 		StartGame();
 		CommandPoints.SetCommandPoints(30000);
-		StartMenuUpgrades();
+		Open("MenuUpgrades");
 		Assert.DoesNotContain("Machine Gunner (6000CP)", Buttons());
 
 		Click("full");
@@ -489,19 +483,17 @@ public class MenusTests : GameTest
 		SoldierStorage.SetDeadSoldierList(new List<SoldierStorage.SoldierData>());
 	}
 
-	// The scenes as the host builds them.
 	static MainMenu StartMenuMain()
 	{
-		RegisterMenus();
-		Application.LoadLevel("MenuMain");
-		EngineLoop.RunFrames(1);
+		Open("MenuMain");
 		return (MainMenu)UnityEngine.Object.FindObjectsOfType(typeof(MainMenu))[0];
 	}
 
-	static void StartMenuUpgrades()
+	// The scene as the host builds it, after its first frame.
+	static void Open(string scene)
 	{
 		RegisterMenus();
-		Application.LoadLevel("MenuUpgrades");
+		Application.LoadLevel(scene);
 		EngineLoop.RunFrames(1);
 	}
 
