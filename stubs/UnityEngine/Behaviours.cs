@@ -38,7 +38,7 @@ namespace UnityEngine
 		{
 			if (gone || host.isAsset || !host.activeInHierarchy)
 			{
-				EngineLoop.Log.Add("Error: Coroutine couldn't be startDone because the game object '" + name + "' is inactive!");
+				EngineLoop.Log.Add("Error: Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			Coroutine c = new Coroutine { owner = this, routine = routine };
@@ -52,7 +52,7 @@ namespace UnityEngine
 			MethodInfo m = Messages.Find(GetType(), methodName, false);
 			if (m is null)
 			{
-				EngineLoop.Log.Add("Error: Coroutine '" + methodName + "' couldn't be startDone!");
+				EngineLoop.Log.Add("Error: Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
@@ -554,10 +554,17 @@ namespace UnityEngine
 				{
 					DestroyNow(d.Key);
 				}
+				RemoveGone();
 			}
 		}
 
-		// OnDisable and OnDestroy, then the object (and all below it) is gone and compares equal to null.
+		static void RemoveGone()
+		{
+			sceneObjects.RemoveAll(g => g.gone);
+			behaviours.RemoveAll(b => b.gone);
+		}
+
+		// OnDisable and OnDestroy, then the object (and all below it) is gone and compares equal to null; the caller runs RemoveGone after the batch.
 		internal static void DestroyNow(Object o)
 		{
 			if (o.gone)
@@ -595,8 +602,6 @@ namespace UnityEngine
 				{
 					MarkDestroyed(part);
 				}
-				sceneObjects.RemoveAll(x => x.gone);
-				behaviours.RemoveAll(x => x.gone);
 			}
 			else if (o is Component c)
 			{
@@ -618,7 +623,6 @@ namespace UnityEngine
 				}
 				c.host.components.Remove(c);
 				c.gone = true;
-				behaviours.RemoveAll(x => x.gone);
 			}
 			else
 			{
@@ -663,6 +667,7 @@ namespace UnityEngine
 							DestroyNow(g);
 						}
 					}
+					RemoveGone();
 					destroys.RemoveAll(d => d.Key.gone);
 					coroutines.RemoveAll(c => c.owner.gone);
 					Physics.contacts.Clear();

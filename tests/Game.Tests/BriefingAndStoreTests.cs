@@ -16,10 +16,6 @@ public class BriefingAndStoreTests : GameTest
 		SoldierStorage.AddDeadSoldier(dead);
 		Cards.CollectCard(0);
 		Cards.CollectCard(2);
-		EngineLoop.RegisterScene("MenuStartMission", () => new GameObject("Menu").AddComponent<MenuStartMission>());
-		EngineLoop.RegisterScene("MenuCards", () => new GameObject("Menu").AddComponent<MenuCards>());
-		EngineLoop.RegisterScene("MenuCemetary", () => new GameObject("Menu").AddComponent<MenuTemplate>());
-		EngineLoop.RegisterScene("MenuTopSoldiers", () => new GameObject("Menu").AddComponent<MenuTopSoldiers>());
 		Application.LoadLevel("MenuStartMission");
 		EngineLoop.RunFrames(1);
 
@@ -44,7 +40,7 @@ public class BriefingAndStoreTests : GameTest
 	[Fact]
 	public void SocialScreenLogsInPostsAndLogsOut()
 	{
-		EngineLoop.RegisterScene("MenuSocial", () => new GameObject("Menu").AddComponent<MenuSocial>());
+		Program.RegisterScenes();
 		Application.LoadLevel("MenuSocial");
 		EngineLoop.RunFrames(1);
 
@@ -387,9 +383,8 @@ static class EzScene
 	// An EZ GUI button named after the method it invokes on the script.
 	internal static UIActionBtn Button(string method, Transform parent, MonoBehaviour script)
 	{
-		UIActionBtn button = Node(method, parent).AddComponent<UIActionBtn>();
-		button.scriptWithMethodToInvoke = script;
-		button.methodToInvoke = method;
+		UIActionBtn button = Program.Button(method, script, method);
+		button.transform.parent = parent;
 		return button;
 	}
 
