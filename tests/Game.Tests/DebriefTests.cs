@@ -118,6 +118,26 @@ public class DebriefTests : GameTest
 		AssertNoScriptErrors();
 	}
 
+	// A killed zombie scores by its kind, a walker (a character) and a chicken (an animal) alike.
+	[Fact]
+	public void KilledZombiesScoreByTheirKind()
+	{
+		StartGame();
+		LoadZombieLevel();
+		CharacterEnemy walker = Make<CharacterEnemy>("Walker", "Enemy");
+		walker.gameObject.AddComponent<Health>().hitPoints = 10f;
+		walker.gameObject.AddComponent<ZombiePoints>().zombiePointsType = ZombiePoints.ZombiePointsType.Normal;
+		AnimalBase chicken = Make<AnimalBase>("Chicken", "Untagged");
+		chicken.gameObject.AddComponent<Health>().hitPoints = 5f;
+		chicken.gameObject.AddComponent<ZombiePoints>().zombiePointsType = ZombiePoints.ZombiePointsType.Chicken;
+		EngineLoop.RunFrames(1);
+
+		walker.HitCharacter(10f, null, false, walker.transform.position, 0f, 0f, false, CountAreaDamage.DamageType.Zombie);
+		chicken.HitAnimal(5f, null, false, CountAreaDamage.DamageType.Zombie);
+		Assert.Equal(GameSettings.GetZombiePointsValue(ZombiePoints.ZombiePointsType.Normal) + GameSettings.GetZombiePointsValue(ZombiePoints.ZombiePointsType.Chicken), ZombieScore.GetScore());
+		AssertNoScriptErrors();
+	}
+
 	[Fact]
 	public void ZombieChickenRunsToTheSoldierAndExplodes()
 	{

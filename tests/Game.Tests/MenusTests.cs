@@ -129,11 +129,15 @@ public class MenusTests : GameTest
 	[Fact]
 	public void CampaignGoesToTheTutorialFirstThenTheChapterIntroOnceThenBriefing()
 	{
+		EngineLoop.RegisterScene("boot_camp", 32, () => Make<BootCamp>("LevelEnd", "LevelEnd"));
 		StartMenuMain().LoadCampaign();
 		EngineLoop.RunFrames(1);
 		Assert.Equal(32, Application.loadedLevel);
 
-		MenuProperties.isTutorialAccomplished = true;
+		// The boot camp won (as LevelEndCheck ends a mission) opens the campaign.
+		LevelStatics.isMissionPlayedSuccessfully = true;
+		EngineLoop.RunFrames(1);
+		Assert.True(MenuProperties.isTutorialAccomplished);
 		foreach (string scene in new[] { "chapter1_intro", "Briefing" })
 		{
 			Application.LoadLevel("MenuMain");
@@ -374,6 +378,14 @@ public class MenusTests : GameTest
 		Assert.Equal("Command Points: 20000", GameObject.Find("MoneyAmount").guiText.text);
 		Assert.Equal(4, Buttons().Count(b => b == "full"));
 		Assert.Contains("Magazine (25000CP)", Buttons());
+
+		// The purchase is kept: a new start reads it back.
+		PlayerPurchasedStuff.SetItemCount(PlayerPurchasedStuff.ItemType.machineGunner, 0);
+		CommandPoints.SetCommandPoints(0);
+		EngineLoop.Reset();
+		SaveSystem.Load();
+		Assert.Equal(1, PlayerPurchasedStuff.GetItemCount(PlayerPurchasedStuff.ItemType.machineGunner));
+		Assert.Equal(20000, CommandPoints.GetCommandPoints());
 		AssertNoScriptErrors();
 	}
 
