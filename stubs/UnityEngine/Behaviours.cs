@@ -210,6 +210,8 @@ namespace UnityEngine
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
 		internal static bool buildingAsset;
+		// While a scene is built, its objects wait to be woken until all of them are there, as in Unity.
+		internal static List<Component> sceneWakes;
 		static bool inFrame;
 		static bool loading;
 
@@ -676,13 +678,24 @@ namespace UnityEngine
 					levelLoadTime = time;
 					if (scenes.TryGetValue(pendingName, out Action build))
 					{
+						sceneWakes = new List<Component>();
 						build();
+						List<Component> wakes = sceneWakes;
+						sceneWakes = null;
+						foreach (Component c in wakes)
+						{
+							if (!c.host.isAsset && c.host.activeInHierarchy)
+							{
+								c.Wake();
+							}
+						}
 					}
 				}
 			}
 			finally
 			{
 				loading = false;
+				sceneWakes = null;
 			}
 		}
 

@@ -252,6 +252,14 @@ namespace UnityEngine
 			{
 				return;
 			}
+			if (EngineLoop.sceneWakes != null)
+			{
+				if (!EngineLoop.sceneWakes.Contains(this))
+				{
+					EngineLoop.sceneWakes.Add(this);
+				}
+				return;
+			}
 			MonoBehaviour mb = this as MonoBehaviour;
 			if (!awakeDone)
 			{
