@@ -239,7 +239,7 @@ public class BriefingAndStoreTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	static void LoadBriefing(params string[] storeItems)
+	internal static void LoadBriefing(params string[] storeItems)
 	{
 		EngineLoop.RegisterScene("Briefing", () => BuildBriefing(storeItems));
 		Application.LoadLevel("Briefing");

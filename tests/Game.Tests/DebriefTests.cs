@@ -16,7 +16,7 @@ public class DebriefTests : GameTest
 		EngineLoop.RegisterScene("Debrief", BuildDebrief);
 		LoadLevelWithLoadScreen.Level(2);
 		EngineLoop.RunFrames(1);
-		Find<CharacterSoldier>("Carter").HitCharacter(100f, null, false, Vector3.zero, 0f, 0f, false, CountAreaDamage.DamageType.Explosion);
+		Squad("Carter").HitCharacter(100f, null, false, Vector3.zero, 0f, 0f, false, CountAreaDamage.DamageType.Explosion);
 		EngineLoop.RunSeconds(6f);
 
 		Assert.Equal("Debrief", Application.loadedLevelName);
@@ -118,21 +118,21 @@ public class DebriefTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	// A killed zombie scores by its kind, a walker (a character) and a chicken (an animal) alike.
+	// A killed zombie scores by its kind, a walker (a character, hit as soon as it is spawned) and a chicken (an animal) alike.
 	[Fact]
 	public void KilledZombiesScoreByTheirKind()
 	{
 		StartGame();
 		LoadZombieLevel();
-		CharacterEnemy walker = Make<CharacterEnemy>("Walker", "Enemy");
-		walker.gameObject.AddComponent<Health>().hitPoints = 10f;
+		Make<Health>("Walker", "Enemy").hitPoints = 10f;
+		CharacterEnemy walker = GameObject.Find("Walker").AddComponent<CharacterEnemy>();
 		walker.gameObject.AddComponent<ZombiePoints>().zombiePointsType = ZombiePoints.ZombiePointsType.Normal;
+		walker.HitCharacter(10f, null, false, walker.transform.position, 0f, 0f, false, CountAreaDamage.DamageType.Zombie);
 		AnimalBase chicken = Make<AnimalBase>("Chicken", "Untagged");
 		chicken.gameObject.AddComponent<Health>().hitPoints = 5f;
 		chicken.gameObject.AddComponent<ZombiePoints>().zombiePointsType = ZombiePoints.ZombiePointsType.Chicken;
 		EngineLoop.RunFrames(1);
 
-		walker.HitCharacter(10f, null, false, walker.transform.position, 0f, 0f, false, CountAreaDamage.DamageType.Zombie);
 		chicken.HitAnimal(5f, null, false, CountAreaDamage.DamageType.Zombie);
 		Assert.Equal(GameSettings.GetZombiePointsValue(ZombiePoints.ZombiePointsType.Normal) + GameSettings.GetZombiePointsValue(ZombiePoints.ZombiePointsType.Chicken), ZombieScore.GetScore());
 		AssertNoScriptErrors();
@@ -188,8 +188,14 @@ public class DebriefTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	// A level with one soldier per active soldier; no enemies, so the mission is accomplished at the first check.
-	static void BuildLevel()
+	// A soldier of the level by the name the briefing's squad gave it.
+	internal static CharacterSoldier Squad(string name)
+	{
+		return Object.FindObjectsOfType(typeof(SoldierStatics)).Cast<SoldierStatics>().Single(s => s.GetName() == name).GetComponent<CharacterSoldier>();
+	}
+
+	// Level 1 with its squad of three; no enemies, so the mission is accomplished at the first check.
+	internal static void BuildLevel()
 	{
 		GameObject camera = Make<Camera>("Camera", "MainCamera").gameObject;
 		camera.AddComponent<CameraFollowTarget>();
@@ -199,9 +205,9 @@ public class DebriefTests : GameTest
 		Transform features = Make<Transform>("Features", "Features");
 		Text("Notification", features);
 		features.gameObject.AddComponent<NotificationManagerEZ>();
-		foreach (SoldierStorage.SoldierData data in SoldierStorage.activeSoldiers)
+		for (int i = 0; i < 3; i++)
 		{
-			InLevelSoldier(data.name, Vector3.zero).gameObject.AddComponent<SoldierStatics>().SetID(data.id);
+			InLevelSoldier("Soldier", Vector3.zero).gameObject.AddComponent<SoldierStatics>();
 		}
 		LevelEndCheck end = Make<LevelEndCheck>("LevelEnd", "LevelEnd");
 		end.levelEndMode = new[] { LevelEndCheck.LevelEndModes.KillAllEnemies };
@@ -209,7 +215,7 @@ public class DebriefTests : GameTest
 	}
 
 	// The Debrief scene as MenuDebrief finds it.
-	static void BuildDebrief()
+	internal static void BuildDebrief()
 	{
 		Make<LevelLoad>("LevelLoader", "LevelLoader");
 		Transform root = new GameObject("DebriefScene").transform;

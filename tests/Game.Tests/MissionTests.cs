@@ -12,7 +12,7 @@ public class MissionTests : GameTest
 	static void StartLevel(int levelNumber, Action buildObjects)
 	{
 		StartGame();
-		SoldierStorage.activeSoldiers = new SoldierStorage.SoldierData[1];
+		SoldierStorage.activeSoldiers = new SoldierStorage.SoldierData[0];
 		EngineLoop.RegisterScene("level", LevelIndex, () =>
 		{
 			new GameObject("Settings") { tag = "Settings" }.AddComponent<LevelSettings>().levelNumber = levelNumber;
@@ -60,14 +60,17 @@ public class MissionTests : GameTest
 		return check;
 	}
 
+	// A soldier of the scene, and the active soldier of that rank that the briefing gives it.
 	static CharacterSoldier AddSoldier(Vector3 position, SoldierStorage.SoldierRanks rank)
 	{
+		SoldierStorage.SoldierData data = new SoldierStorage.SoldierData { id = SoldierStorage.activeSoldiers.Length, xp = SoldierStorage.GetRankXPValue(rank) };
+		SoldierStorage.activeSoldiers = SoldierStorage.activeSoldiers.Append(data).ToArray();
 		GameObject soldier = new GameObject("Soldier") { tag = "Soldier", layer = LayerMask.NameToLayer("Soldiers") };
 		soldier.transform.position = position;
 		soldier.AddComponent<CharacterController>();
 		soldier.AddComponent<Animation>();
 		soldier.AddComponent<Health>().hitPoints = 30f;
-		soldier.AddComponent<SoldierStatics>().soldierRank = rank;
+		soldier.AddComponent<SoldierStatics>();
 		return soldier.AddComponent<CharacterSoldier>();
 	}
 

@@ -1,4 +1,5 @@
 // The soldier roster between missions (recruits, the best living soldiers, kills, XP, promotion, the dead) and dog tags per level.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,53 +12,43 @@ public class SoldierRosterTests : GameTest
 		return SoldierStorage.SetDataValuesRelatedToRank(ref soldier);
 	}
 
-	static GameObject AddCharacter<T>(string tag) where T : CharacterBase
-	{
-		GameObject character = new GameObject(tag) { tag = tag };
-		character.AddComponent<Health>().hitPoints = 30f;
-		if (tag == "Soldier")
-		{
-			character.AddComponent<SoldierStatics>();
-		}
-		character.AddComponent<T>();
-		return character;
-	}
-
+	// The briefing takes the best living soldiers and recruits the rest; the level's soldiers are that squad, so a kill,
+	// a death and the XP earned in the level reach the right soldiers, whom the debrief saves.
 	[Fact]
 	public void MissionSquadComesFromTheRosterAndGoesBack()
 	{
 		StartGame();
-		SoldierStorage.AddLivingSoldier(Veteran(1, "Baker", 15000f));
 		SoldierStorage.AddLivingSoldier(Veteran(0, "Able", 1000f));
-		MenuProperties.nextLevel = 1;
+		SoldierStorage.AddLivingSoldier(Veteran(1, "Baker", 15000f));
+		EngineLoop.RegisterScene("Level1", 2, () =>
+		{
+			DebriefTests.BuildLevel();
+			GameObject enemy = new GameObject("Enemy") { tag = "Enemy" };
+			enemy.transform.position = new Vector3(100f, 0f, 0f);
+			enemy.AddComponent<Health>().hitPoints = 30f;
+			enemy.AddComponent<CharacterEnemy>().canShoot = false;
+		});
+		EngineLoop.RegisterScene("Debrief", DebriefTests.BuildDebrief);
+		BriefingAndStoreTests.LoadBriefing();
+		EzScene.Press("StartMission");
 
-		new GameObject("Briefing").AddComponent<LevelSoldiersBriefing>().UpdateSoldierData(true);
-
-		SoldierStorage.SoldierData[] squad = SoldierStorage.activeSoldiers;
-		Assert.Equal(new[] { "Baker", "Able" }, squad.Take(2).Select(s => s.name));
-		Assert.Equal(2, squad[2].id);
-		Assert.Equal(SoldierStorage.SoldierRanks.Rookie, SoldierStorage.GetRank(squad[2].xp));
-		Assert.Equal(0, SoldierStorage.GetLivingSoldierCount());
-
-		// In the mission Able (id 0) shoots an enemy dead and then falls; the level end gives XP; the debrief sorts the squad.
-		GameObject able = AddCharacter<CharacterSoldier>("Soldier");
-		GameObject enemy = AddCharacter<CharacterEnemy>("Enemy");
-		EngineLoop.RunFrames(1);
+		string recruit = SoldierStorage.activeSoldiers[2].name;
+		Assert.Equal(new[] { "Baker", "Able" }, SoldierStorage.activeSoldiers.Take(2).Select(s => s.name));
+		Assert.Equal(2, SoldierStorage.activeSoldiers[2].id);
+		CharacterSoldier able = DebriefTests.Squad("Able");
+		GameObject enemy = GameObject.FindWithTag("Enemy");
+		DebriefTests.Squad(recruit).HitCharacter(100f, enemy.transform, false, Vector3.zero, 0f, 0f, false, CountAreaDamage.DamageType.Bullet);
 		CountAreaDamage.HitTarget(enemy.transform, able.transform, 100f, Vector3.zero, 0f, 0f, false, CountAreaDamage.DamageType.Bullet);
-		CountAreaDamage.HitTarget(able.transform, enemy.transform, 100f, Vector3.zero, 0f, 0f, false, CountAreaDamage.DamageType.Bullet);
-		SoldierStorage.AddXPToActiveSoldiers(GameSettings.levelEndXP);
-		SoldierStorage.MoveActiveSoldiersToLiving();
+		EngineLoop.RunSeconds(6f);
 
+		Assert.Equal("Debrief", Application.loadedLevelName);
+		Assert.Contains(FlurryAndroid.Events, e => e.name == "Level_1_GamePlay" && e.parameters.GetValueOrDefault("DEAD_COUNT") == "1");
+		SaveSystem.LoadSoldiers();
 		SoldierStorage.SoldierData fallen = Assert.Single(SoldierStorage.GetDeadSoldierList());
-		Assert.Equal("Able", fallen.name);
-		Assert.Equal(1, fallen.killCount);
-		Assert.Equal(1000f, fallen.xp);
-		SoldierStorage.SoldierData baker = SoldierStorage.GetLivingSoldierList().Single(s => s.id == 1);
-		Assert.Equal(17000f, baker.xp);
-		SoldierStorage.SoldierData recruit = SoldierStorage.GetLivingSoldierList().Single(s => s.id == 2);
-		Assert.Equal(SoldierStorage.SoldierRanks.Private, SoldierStorage.GetRank(recruit.xp));
-		Assert.Equal(36f, recruit.hp);
-		Assert.Empty(SoldierStorage.activeSoldiers);
+		Assert.Equal(recruit, fallen.name);
+		Assert.Equal(0f, fallen.xp);
+		float earned = GameSettings.GetXPValue(SoldierStorage.XPType.Enemy) + GameSettings.levelEndXP;
+		Assert.Equal(new[] { "Able 1 " + (1000f + earned), "Baker 0 " + (15000f + earned) }, SoldierStorage.GetLivingSoldierList().Select(s => s.name + " " + s.killCount + " " + s.xp).OrderBy(s => s));
 		AssertNoScriptErrors();
 	}
 

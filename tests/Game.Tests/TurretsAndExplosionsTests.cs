@@ -15,6 +15,7 @@ public class TurretsAndExplosionsTests : GameTest
 		decals.explosionMax = 1;
 		decals.explosionPrefab = Prefab(Rendered("Decal"));
 		Make<CountAreaDamage>("Features", "Features");
+		Make<Transform>("LevelEnd", "LevelEnd");
 		Make<AstarPath>("Pathfinder");
 		BoxCollider ground = Make<BoxCollider>("Ground");
 		ground.gameObject.layer = LayerMask.NameToLayer("Ground");

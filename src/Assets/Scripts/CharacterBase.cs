@@ -28,11 +28,11 @@ public class CharacterBase : MonoBehaviour
 	void Awake()
 	{
 		myTransform = transform;
+		health = GetComponent<Health>();
 	}
 
 	protected virtual void Start()
 	{
-		health = GetComponent<Health>();
 		healthBar = GetComponentInChildren<HealthBar>();
 		StartCoroutine(WaitToFindObserveTargets(0.5f));
 	}
@@ -94,7 +94,7 @@ public class CharacterBase : MonoBehaviour
 		{
 			rigidbody.AddForce((myTransform.position - hitPosition).normalized * physicalForceForward + Vector3.up * physicalForceUp);
 		}
-		OnDeath(enemyTarget);
+		OnDeath(enemyTarget, damageType);
 		ZombiePoints zombiePoints = GetComponent<ZombiePoints>();
 		if (zombiePoints != null)
 		{
@@ -113,7 +113,7 @@ public class CharacterBase : MonoBehaviour
 		}
 	}
 
-	protected virtual void OnDeath(Transform killer)
+	protected virtual void OnDeath(Transform killer, CountAreaDamage.DamageType damageType)
 	{
 	}
 

@@ -17,7 +17,7 @@ public class CharacterCivilian : CharacterBase
 		}
 	}
 
-	protected override void OnDeath(Transform killer)
+	protected override void OnDeath(Transform killer, CountAreaDamage.DamageType damageType)
 	{
 		LevelStatics.AddCommandPoints(GameSettings.GetCommandPointsValue(commandPointsType), myTransform.position, commandPointsYIncrement, commandPointsType);
 	}

@@ -63,7 +63,7 @@ public class CharacterEnemy : CharacterBase
 		shootingCooldownCounter = shootingCooldown;
 	}
 
-	protected override void OnDeath(Transform killer)
+	protected override void OnDeath(Transform killer, CountAreaDamage.DamageType damageType)
 	{
 		LevelStatics.AddCommandPoints(GameSettings.GetCommandPointsValue(commandPointsType), myTransform.position, commandPointsYIncrement, commandPointsType);
 		float xpValue = GameSettings.GetXPValue(xpType);

@@ -66,13 +66,18 @@ public class CharacterSoldier : CharacterBase
 		return character != null && character.isWounded && canHitWounded;
 	}
 
-	protected override void OnDeath(Transform killer)
+	protected override void OnDeath(Transform killer, CountAreaDamage.DamageType damageType)
 	{
 		myTransform.tag = "Untagged";
 		SoldierStatics soldierStatics = GetComponent<SoldierStatics>();
 		if (soldierStatics != null)
 		{
 			SoldierStorage.KillActiveSoldier(soldierStatics.GetID());
+		}
+		LevelEndCheck levelEndCheck = GameObject.FindGameObjectWithTag("LevelEnd").GetComponent<LevelEndCheck>();
+		if (levelEndCheck != null)
+		{
+			levelEndCheck.AddDeathReasonToFlurry(damageType.ToString());
 		}
 	}
 

@@ -1136,6 +1136,7 @@ public class LevelEndCheck : MonoBehaviour
 	
 	private void EndLevel(bool isSuccess)
 	{
+		LevelSettings.KeepSquadXP();
 		if(isSuccess)
 		{
 			LevelStatics.isMissionPlayedSuccessfully = true;
@@ -1166,6 +1167,7 @@ public class LevelEndCheck : MonoBehaviour
 	// Called when in-game menu's 'leave level' button is pressed
 	public void AbandonMission()
 	{
+		LevelSettings.KeepSquadXP();
 		SaveFlurryData(false, true);
 	}
 	
