@@ -170,7 +170,7 @@ public static class Program
 		}
 		foreach (UIButton button in UnityEngine.Object.FindObjectsOfType(typeof(UIButton)))
 		{
-			if (!button.hidden && !string.IsNullOrEmpty(button.Text))
+			if (Shown(button) && !string.IsNullOrEmpty(button.Text))
 			{
 				text.AppendLine("  <" + button.Text + ">" + (button.controlState == UIButton.CONTROL_STATE.DISABLED ? " (disabled)" : ""));
 			}
@@ -181,6 +181,12 @@ public static class Program
 			text.AppendLine("  Alert: " + alert.title + ": " + alert.message + " {" + string.Join("} {", alert.buttons) + "}");
 		}
 		return text.ToString();
+	}
+
+	// A hidden button or one scaled to zero (no area on screen) is neither seen nor touched.
+	static bool Shown(UIButton button)
+	{
+		return !button.hidden && button.transform.lossyScale != Vector3.zero;
 	}
 
 	static void Act(string line)
@@ -200,7 +206,7 @@ public static class Program
 		}
 		foreach (UIButton button in UnityEngine.Object.FindObjectsOfType(typeof(UIButton)))
 		{
-			if (!button.hidden && button.Text == line)
+			if (Shown(button) && button.Text == line)
 			{
 				button.Press();
 				return;

@@ -88,8 +88,13 @@ public class UIButton : MonoBehaviour, IUIObject
 	}
 
 	// A tap on the button: the input delegates hear it, then an enabled, shown button invokes its method.
+	// A button scaled to zero has no area on screen, so no tap reaches it.
 	public void Press()
 	{
+		if (transform.lossyScale == Vector3.zero)
+		{
+			return;
+		}
 		POINTER_INFO ptr = new POINTER_INFO();
 		ptr.evt = POINTER_INFO.INPUT_EVENT.TAP;
 		if (inputDelegate != null)

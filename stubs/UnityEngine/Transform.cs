@@ -54,7 +54,7 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
 		}
 
-		internal Vector3 lossyScale
+		public Vector3 lossyScale
 		{
 			get { return parentT is null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); }
 		}

@@ -84,13 +84,12 @@ public class BriefingAndStoreTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	// An item the shop cannot sell brings up the store popup; Yes opens the real-money store on what is missing, No closes.
+	// An item the shop cannot sell brings up the store popup: Launch scales Yes and No to zero, so only its own button closes it.
 	[Theory]
-	[InlineData("StoreExtraSoldier", "ButtonYes", "Not enough Command Points", "Command Points")]
-	[InlineData("StoreBootCampTraining", "ButtonYes", "Not enough Dog Tags", "Dog Tags")]
-	[InlineData("StoreGrenadier", "ButtonYes", "Specialist locked", "Unlock Specialists")]
-	[InlineData("StoreGrenadier", "ButtonNo", "Specialist locked", null)]
-	public void StorePopupLeadsToTheStoreOnTheMissingItem(string item, string answer, string topic, string storeTopic)
+	[InlineData("StoreExtraSoldier", "Not enough Command Points")]
+	[InlineData("StoreBootCampTraining", "Not enough Dog Tags")]
+	[InlineData("StoreGrenadier", "Specialist locked")]
+	public void StorePopupShowsWhatIsMissingAndClosesWithItsButton(string item, string topic)
 	{
 		StartGame();
 		LoadBriefing("StoreExtraSoldier", "StoreBootCampTraining", "StoreGrenadier", "StoreMedic");
@@ -100,17 +99,13 @@ public class BriefingAndStoreTests : GameTest
 		Press("BuySelectedItem");
 
 		Assert.Equal(topic, Find<SpriteText>("Topic").Text);
-		Assert.EndsWith("?", Find<SpriteText>("Body").Text);
-		Press(answer);
+		Assert.EndsWith(".", Find<SpriteText>("Body").Text);
+		Press("ButtonYes");
+		Press("ButtonNo");
+		Assert.NotNull(GameObject.Find("PopupnotificationStore(Clone)"));
+		Assert.Null(GameObject.Find("BuyCommandPoints(Clone)"));
+		Press("ButtonClose");
 		Assert.Null(GameObject.Find("PopupnotificationStore(Clone)"));
-		if (storeTopic == null)
-		{
-			Assert.Null(GameObject.Find("BuyCommandPoints(Clone)"));
-		}
-		else
-		{
-			Assert.Equal(storeTopic, Find<SpriteText>("RealMoneyTopic").Text);
-		}
 		Assert.False(PlayerPurchasedStuff.IsItemBought(PlayerPurchasedStuff.GetItemTypeByName(item.Substring(5))));
 		AssertNoScriptErrors();
 	}
