@@ -268,7 +268,6 @@ public class MenusTests : GameTest
 	public void ChapterShowsStarsUpToProgressAndALevelOpensBriefing(int place, bool single)
 	{
 		StartGame();
-		MenuProperties.selectedChapter = 1;
 		MenuProperties.levelProgress = 13;
 		MenuProperties.levelStars[10] = 3;
 		MenuProperties.levelStars[11] = 1;
@@ -276,9 +275,13 @@ public class MenusTests : GameTest
 		EngineLoop.RegisterScene("ChapterSelect", BuildChapterSelect);
 		Application.LoadLevel("ChapterSelect");
 		EngineLoop.RunFrames(1);
+		Assert.Equal("Chapter 1: Jungle", GameObject.Find("Title").GetComponent<SpriteText>().Text);
+		Click("2");
 
 		Transform places = GameObject.Find("Places").transform;
+		Assert.Equal(1, MenuProperties.selectedChapter);
 		Assert.Equal("Chapter 2: Snow", GameObject.Find("Title").GetComponent<SpriteText>().Text);
+		Assert.Equal(new[] { 0.42352942f, 1f, 0.42352942f }, UnityEngine.Object.FindObjectsOfType(typeof(ChapterSelectNumber)).Select(n => ((Component)n).GetComponent<SpriteText>().color.r));
 		Assert.Equal("Star3 Star1 Star0 Star0 Star0", string.Join(" ", Enumerable.Range(0, 5).Select(i => places.Find("Place" + i).GetChild(0).name.Replace("(Clone)", ""))));
 		Assert.Equal(Enumerable.Range(0, 10).Select(i => i > 2), Enumerable.Range(0, 10).Select(i => places.Find("Place" + i).GetComponentInChildren<UIActionBtn>().controlState == UIButton.CONTROL_STATE.DISABLED));
 
@@ -292,27 +295,6 @@ public class MenusTests : GameTest
 		Assert.Equal("ChapterSelect", MenuProperties.menuStack.Peek());
 		Assert.Equal("Briefing", Application.loadedLevelName);
 		AssertNoScriptErrors();
-	}
-
-	[Theory]
-	[InlineData(true, 0.42352942f)]
-	[InlineData(false, 1f)]
-	public void ChapterNumberIsFadedOrNormal(bool faded, float red)
-	{
-		ChapterSelectNumber number = new GameObject("Number").AddComponent<ChapterSelectNumber>();
-		SpriteText text = number.gameObject.AddComponent<SpriteText>();
-		text.SetColor(Color.black);
-
-		if (faded)
-		{
-			number.UseFadedNumber();
-		}
-		else
-		{
-			number.UseNormalNumber();
-		}
-
-		Assert.Equal(red, text.color.r);
 	}
 
 	// Job 7 (with the rule that a reset keeps what was bought with real money)
@@ -515,7 +497,8 @@ public class MenusTests : GameTest
 		EngineLoop.RegisterScene("Credits", () => Program.Button("Back", new GameObject("BackButton").AddComponent<BackButton>(), "OnClick"));
 	}
 
-	// Title, ten places and the level select logic, with the four star prefabs (a button with a number) it places.
+	// Title, ten places and the level select logic, with the four star prefabs (a button with a number) it places,
+	// and the three chapter buttons with their numbers.
 	static void BuildChapterSelect()
 	{
 		GameObject root = new GameObject("ChapterSelect");
@@ -543,6 +526,14 @@ public class MenusTests : GameTest
 		logic.Star1 = stars[1];
 		logic.Star2 = stars[2];
 		logic.Star3 = stars[3];
+		for (int c = 0; c < 3; c++)
+		{
+			ChapterSelectButton chapter = Make<ChapterSelectButton>("Chapter" + c, "Untagged", root.transform);
+			chapter.chapter = c;
+			UIActionBtn button = Program.Button("" + (c + 1), chapter, "OnClick");
+			button.transform.parent = chapter.transform;
+			button.gameObject.AddComponent<ChapterSelectNumber>().gameObject.AddComponent<SpriteText>();
+		}
 	}
 
 	// Clicks the OnGUI button with this label, else presses the EZ GUI button with it, and lets the screen settle.
