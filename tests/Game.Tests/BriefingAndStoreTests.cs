@@ -14,13 +14,11 @@ public class BriefingAndStoreTests : GameTest
 		SoldierStorage.SoldierData dead = Soldier(2, "Baker", 2500, 7);
 		dead.isDead = true;
 		SoldierStorage.AddDeadSoldier(dead);
-		Cards.CollectCard(0);
-		Cards.CollectCard(2);
 		Application.LoadLevel("MenuStartMission");
 		EngineLoop.RunFrames(1);
 
 		Click("Cards");
-		Assert.Contains("Rifle, " + TextManager.GetText("CARD_3") + ", ", Drawn("Label"));
+		Assert.Contains("MenuCards", Drawn("TextArea"));
 		Click("Back");
 		Click("Cemetary");
 		Assert.Contains("MenuCemetary", Drawn("TextArea"));

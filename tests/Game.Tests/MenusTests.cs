@@ -453,8 +453,6 @@ public class MenusTests : GameTest
 		Assert.True(DogTags.IsCollectedDogTag(30, 2));
 		Assert.False(DogTags.IsCollectedDogTag(30, 1));
 		Assert.Equal(new[] { 0, 1, 2 }, new[] { PlayerPurchasedStuff.ItemType.scope, PlayerPurchasedStuff.ItemType.magazine, PlayerPurchasedStuff.ItemType.extraSoldier }.Select(PlayerPurchasedStuff.GetItemCount));
-		Assert.True(Cards.GetAllCards()[29]);
-		Assert.False(Cards.GetAllCards()[0]);
 		Assert.Equal(123456789012L, ZombieScore.GetHighScore());
 		Assert.Equal(living, Assert.Single(SoldierStorage.GetLivingSoldierList()));
 		Assert.Equal(dead, Assert.Single(SoldierStorage.GetDeadSoldierList()));
@@ -485,11 +483,6 @@ public class MenusTests : GameTest
 		}
 		PlayerPurchasedStuff.SetItemCount(PlayerPurchasedStuff.ItemType.magazine, set ? 1 : 0);
 		PlayerPurchasedStuff.SetItemCount(PlayerPurchasedStuff.ItemType.extraSoldier, set ? 2 : 0);
-		Cards.ResetCards();
-		if (set)
-		{
-			Cards.CollectCard(29);
-		}
 		ZombieScore.SetHighScore(highScore);
 		SoldierStorage.SetLivingSoldierList(new List<SoldierStorage.SoldierData>());
 		SoldierStorage.SetDeadSoldierList(new List<SoldierStorage.SoldierData>());

@@ -23,7 +23,6 @@ public static class SaveSystem
 	private const string permanentDogTagsKey = "PermanentDogTags";
 	private const string collectedDogTagsKey = "CollectedDogTags";
 	private const string itemsKey = "Items";
-	private const string cardsKey = "Cards";
 	private const string zombieHighScoreKey = "ZombieHighScore";
 	private const string livingSoldiersKey = "LivingSoldiers";
 	private const string deadSoldiersKey = "DeadSoldiers";
@@ -32,7 +31,7 @@ public static class SaveSystem
 		nextLevelKey, levelProgressKey, campaignProgressKey, levelStarsKey, chapterIntroShownKey, tutorialAccomplishedKey,
 		lastDifficultSelectionKey, replayCounterKey, campaignTotalTimeKey, singleMissionTotalTimeKey, lastFreeMoneyTimeKey,
 		popupsShownKey, commandPointsKey, permanentCommandPointsKey, dogTagsKey, permanentDogTagsKey, collectedDogTagsKey,
-		itemsKey, cardsKey, zombieHighScoreKey
+		itemsKey, zombieHighScoreKey
 	};
 
 	// Bought with real money: a reset of the progress keeps them, as it keeps the permanent CP and dog tags
@@ -95,16 +94,6 @@ public static class SaveSystem
 			}
 		}
 
-		Cards.ResetCards();
-		bool[] cards = ReadBools(cardsKey, Cards.CARD_COUNT);
-		for (int i = 0; i < cards.Length; i++)
-		{
-			if (cards[i])
-			{
-				Cards.CollectCard(i);
-			}
-		}
-
 		ZombieScore.SetHighScore(long.Parse(PlayerPrefs.GetString(zombieHighScoreKey, "0"), CultureInfo.InvariantCulture));
 	}
 
@@ -158,8 +147,6 @@ public static class SaveSystem
 			}
 		}
 		PlayerPrefs.SetString(itemsKey, string.Join(",", items.ToArray()));
-
-		WriteBools(cardsKey, Cards.GetAllCards());
 
 		PlayerPrefs.SetString(zombieHighScoreKey, ZombieScore.GetHighScore().ToString(CultureInfo.InvariantCulture));
 
