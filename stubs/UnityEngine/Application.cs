@@ -195,11 +195,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
 		}
 
-		public static int GetInt(string key)
-		{
-			return Get(key, 0);
-		}
-
 		public static int GetInt(string key, int defaultValue)
 		{
 			return Get(key, defaultValue);
@@ -218,11 +213,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value)
 		{
 			Set(key, value);
-		}
-
-		public static string GetString(string key)
-		{
-			return Get(key, "");
 		}
 
 		public static string GetString(string key, string defaultValue)

@@ -148,12 +148,6 @@ namespace UnityEngine
 		}
 	}
 
-	// Marks a private field that Instantiate copies, as Unity's serializer does.
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
-	}
-
 	public class Component : Object
 	{
 		internal GameObject host;
@@ -609,7 +603,7 @@ namespace UnityEngine
 			{
 				return true;
 			}
-			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+			return f.IsPublic;
 		}
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)

@@ -143,7 +143,6 @@ namespace UnityEngine
 
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
-		public float distance { get; set; }
 	}
 
 	public class Physics
@@ -208,7 +207,7 @@ namespace UnityEngine
 				{
 					best = t;
 					found = true;
-					hitInfo = new RaycastHit { hitCollider = c, point = origin + d * t, normal = normal, distance = t };
+					hitInfo = new RaycastHit { hitCollider = c, point = origin + d * t, normal = normal };
 				}
 			}
 			return found;

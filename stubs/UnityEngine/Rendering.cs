@@ -196,7 +196,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public float time { get; set; }
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -241,7 +240,6 @@ namespace UnityEngine
 				}
 			}
 			s.playing = true;
-			s.time = 0f;
 			return true;
 		}
 
@@ -250,7 +248,6 @@ namespace UnityEngine
 			foreach (AnimationState s in states)
 			{
 				s.playing = false;
-				s.time = 0f;
 			}
 		}
 

@@ -76,7 +76,7 @@ public class BriefingAndStoreTests : GameTest
 		Press("BuyButton");
 		Assert.Equal(new[] { "Command2 2 False", "Command2 2 True" }, IABAndroidAgent.Requests.Select(r => r.productId + " " + r.itemId + " " + r.paid));
 		Assert.Equal(250000, CommandPoints.GetCommandPoints());
-		Assert.Equal(250000, PlayerPrefs.GetInt("PermanentCommandPoints"));
+		Assert.Equal(250000, PlayerPrefs.GetInt("PermanentCommandPoints", 0));
 		Press("HideButton");
 		Assert.Null(GameObject.Find("BuyCommandPoints(Clone)"));
 		AssertNoScriptErrors();

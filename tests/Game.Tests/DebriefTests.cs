@@ -88,7 +88,7 @@ public class DebriefTests : GameTest
 
 		KillSquad();
 		Assert.Equal("45 000 45 000 New high score!", ZombieDebriefTexts());
-		Assert.Equal("45000", PlayerPrefs.GetString("ZombieHighScore"));
+		Assert.Equal("45000", PlayerPrefs.GetString("ZombieHighScore", ""));
 		Assert.True(Find<UIActionBtn>("HqButton").hidden);
 		Press("ButtonReplay");
 		Assert.Equal("", Find<SpriteText>("Score").Text);

@@ -301,7 +301,7 @@ public class MenusTests : GameTest
 	{
 		ChapterSelectNumber number = new GameObject("Number").AddComponent<ChapterSelectNumber>();
 		SpriteText text = number.gameObject.AddComponent<SpriteText>();
-		text.SetColor(Color.black);
+		text.SetColor(new Color(0f, 0f, 0f));
 
 		if (faded)
 		{
