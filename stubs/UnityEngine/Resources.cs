@@ -84,7 +84,7 @@ namespace UnityEngine
 	}
 
 	// The plain prefab format: one object a line, children indented two spaces under their parent:
-	//     <name>[ #<tag>][ @<layer name>]: <Component>[(<member>=<value>, ...)], ...
+	//     <name>[ #<tag>]: <Component>[(<member>=<value>, ...)], ...
 	internal static class PrefabFile
 	{
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
@@ -118,7 +118,7 @@ namespace UnityEngine
 					int indent = lines[n].Length - lines[n].TrimStart(' ').Length;
 					int colon = trimmed.IndexOf(':');
 					GameObject g = new GameObject();
-					ReadHeader(colon < 0 ? trimmed : trimmed.Substring(0, colon), g, file, n);
+					ReadHeader(colon < 0 ? trimmed : trimmed.Substring(0, colon), g);
 					while (open.Count > 0 && open[open.Count - 1].Key >= indent)
 					{
 						open.RemoveAt(open.Count - 1);
@@ -194,51 +194,34 @@ namespace UnityEngine
 			return new InvalidDataException(file + ":" + (line + 1) + ": " + message);
 		}
 
-		static void ReadHeader(string header, GameObject g, string file, int line)
+		static void ReadHeader(string header, GameObject g)
 		{
 			int tag = header.IndexOf(" #");
-			int layer = header.IndexOf(" @");
-			int end = header.Length;
 			if (tag >= 0)
 			{
-				end = tag;
-				g.tag = header.Substring(tag + 2, (layer > tag ? layer : header.Length) - tag - 2).Trim();
+				g.tag = header.Substring(tag + 2).Trim();
+				header = header.Substring(0, tag);
 			}
-			if (layer >= 0)
-			{
-				end = Math.Min(end, layer);
-				string layerName = header.Substring(layer + 2, (tag > layer ? tag : header.Length) - layer - 2).Trim();
-				g.layer = LayerMask.NameToLayer(layerName);
-				if (g.layer < 0)
-				{
-					throw Error(file, line, "no layer " + layerName);
-				}
-			}
-			g.objectName = header.Substring(0, end).Trim();
+			g.objectName = header.Trim();
 		}
 
-		// Splits at the separator where it is outside "quotes" and (parentheses).
+		// Splits at the separator where it is outside (parentheses).
 		static List<string> Split(string text, char separator)
 		{
 			List<string> parts = new List<string>();
 			int depth = 0, start = 0;
-			bool quoted = false;
 			for (int i = 0; i < text.Length; i++)
 			{
 				char ch = text[i];
-				if (ch == '"')
-				{
-					quoted = !quoted;
-				}
-				else if (!quoted && ch == '(')
+				if (ch == '(')
 				{
 					depth++;
 				}
-				else if (!quoted && ch == ')')
+				else if (ch == ')')
 				{
 					depth--;
 				}
-				else if (!quoted && depth == 0 && ch == separator)
+				else if (depth == 0 && ch == separator)
 				{
 					parts.Add(text.Substring(start, i - start));
 					start = i + 1;
@@ -280,38 +263,14 @@ namespace UnityEngine
 				}
 				return array;
 			}
-			if (text.Length >= 2 && text.StartsWith("\"") && text.EndsWith("\""))
-			{
-				text = text.Substring(1, text.Length - 2);
-			}
 			if (type == typeof(string))
 			{
 				return text;
 			}
-			if (type == typeof(bool))
-			{
-				return bool.Parse(text);
-			}
-			if (type.IsEnum)
-			{
-				return Enum.Parse(type, text);
-			}
-			if (type.IsPrimitive)
-			{
-				return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-			}
-			if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Color))
+			if (type == typeof(Vector3))
 			{
 				float[] n = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
-				if (type == typeof(Vector2))
-				{
-					return new Vector2(n[0], n[1]);
-				}
-				if (type == typeof(Vector3))
-				{
-					return new Vector3(n[0], n[1], n[2]);
-				}
-				return n.Length == 3 ? new Color(n[0], n[1], n[2]) : new Color(n[0], n[1], n[2], n[3]);
+				return new Vector3(n[0], n[1], n[2]);
 			}
 			if (typeof(Object).IsAssignableFrom(type) || type.IsInterface)
 			{
@@ -353,7 +312,7 @@ namespace UnityEngine
 			return target.host.GetComponent(wanted) ?? throw Error(file, s.line, "no " + wanted.Name + " on " + target.name);
 		}
 
-		// A component type by its simple name, in any loaded assembly (and the ones they reference).
+		// A component type by its simple name, in any loaded assembly.
 		internal static Type FindType(string name)
 		{
 			if (types.TryGetValue(name, out Type found))
@@ -361,23 +320,6 @@ namespace UnityEngine
 				return found;
 			}
 			found = Search(name);
-			if (found == null)
-			{
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().ToArray())
-				{
-					foreach (AssemblyName reference in a.GetReferencedAssemblies())
-					{
-						try
-						{
-							Assembly.Load(reference);
-						}
-						catch (Exception)
-						{
-						}
-					}
-				}
-				found = Search(name);
-			}
 			if (found != null)
 			{
 				types[name] = found;
