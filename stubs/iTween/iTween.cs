@@ -20,10 +20,8 @@ public class iTween : MonoBehaviour
 	private float[] fadeFrom;
 	private float fadeTo;
 	private float time = 1f;
-	private float delay;
 	private object easeType;
 	private float runningTime;
-	private bool begun;
 
 	public static Hashtable Hash(params object[] args)
 	{
@@ -35,7 +33,7 @@ public class iTween : MonoBehaviour
 		return hash;
 	}
 
-	// Scales the target from the given scale ("scale", or "x"/"y"/"z") back to its current one.
+	// Scales the target from the given "x" and "y" scale back to its current one.
 	public static void ScaleFrom(GameObject target, Hashtable args)
 	{
 		args = CleanArgs(args);
@@ -43,24 +41,13 @@ public class iTween : MonoBehaviour
 		tween.scaling = true;
 		tween.scaleTo = target.transform.localScale;
 		tween.scaleFrom = tween.scaleTo;
-		if (args.Contains("scale"))
+		if (args.Contains("x"))
 		{
-			tween.scaleFrom = (Vector3)args["scale"];
+			tween.scaleFrom.x = Convert.ToSingle(args["x"]);
 		}
-		else
+		if (args.Contains("y"))
 		{
-			if (args.Contains("x"))
-			{
-				tween.scaleFrom.x = Convert.ToSingle(args["x"]);
-			}
-			if (args.Contains("y"))
-			{
-				tween.scaleFrom.y = Convert.ToSingle(args["y"]);
-			}
-			if (args.Contains("z"))
-			{
-				tween.scaleFrom.z = Convert.ToSingle(args["z"]);
-			}
+			tween.scaleFrom.y = Convert.ToSingle(args["y"]);
 		}
 		tween.Configure(args);
 	}
@@ -98,23 +85,10 @@ public class iTween : MonoBehaviour
 		{
 			time = Convert.ToSingle(args["time"]);
 		}
-		if (args.Contains("delay"))
-		{
-			delay = Convert.ToSingle(args["delay"]);
-		}
 		if (args.Contains("easetype"))
 		{
 			easeType = args["easetype"];
 		}
-		if (delay <= 0f)
-		{
-			Begin();
-		}
-	}
-
-	private void Begin()
-	{
-		begun = true;
 		if (scaling)
 		{
 			transform.localScale = scaleFrom;
@@ -131,15 +105,6 @@ public class iTween : MonoBehaviour
 
 	void Update()
 	{
-		if (!begun)
-		{
-			delay -= Time.deltaTime;
-			if (delay > 0f)
-			{
-				return;
-			}
-			Begin();
-		}
 		runningTime += Time.deltaTime;
 		float percentage = time > 0f ? Math.Min(runningTime / time, 1f) : 1f;
 		Apply(percentage >= 1f ? 1f : Ease(percentage));
