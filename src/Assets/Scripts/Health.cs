@@ -6,11 +6,6 @@ public class Health : MonoBehaviour
 
 	private float originalHitPoints;
 
-	void Awake()
-	{
-		originalHitPoints = hitPoints;
-	}
-
 	void Start()
 	{
 		originalHitPoints = hitPoints;
