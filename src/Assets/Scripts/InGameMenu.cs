@@ -1,11 +1,10 @@
 using UnityEngine;
 
-public class InGameMenu : MonoBehaviour
+public class InGameMenu : TopBarUpdate
 {
 	public UIScrollList itemList;
 
 	private string[] items = { "Paratrooper", "Medipack", "Intelpack", "Grenade", "Bazooka", "AirStrike" };
-	private GameObject realMoneyMenu;
 
 	void Start()
 	{
@@ -50,9 +49,6 @@ public class InGameMenu : MonoBehaviour
 
 	public void GetPointsFromInGame()
 	{
-		if (realMoneyMenu == null)
-		{
-			realMoneyMenu = (GameObject)Instantiate(Resources.Load("BuyCommandPoints", typeof(GameObject)));
-		}
+		LoadRealMoneyMenu();
 	}
 }
