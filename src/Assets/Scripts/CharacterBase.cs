@@ -249,6 +249,11 @@ public class CharacterBase : MonoBehaviour
 
 	protected void PlayAnimation(string clipName)
 	{
+		PlayAnimation(animation, clipName);
+	}
+
+	public static void PlayAnimation(Animation animation, string clipName)
+	{
 		if (animation != null && animation[clipName] != null)
 		{
 			animation.CrossFade(clipName);

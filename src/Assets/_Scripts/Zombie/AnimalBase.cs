@@ -50,10 +50,7 @@ public class AnimalBase : MonoBehaviour
 			{
 				zombiePoints.ScoreKill();
 			}
-			if (animation != null && animation["death"] != null)
-			{
-				animation.CrossFade("death");
-			}
+			CharacterBase.PlayAnimation(animation, "death");
 			Destroy(gameObject, GameSettings.destroyTimeAfterDeathWaitMedi);
 		}
 	}
