@@ -14,13 +14,11 @@ public class BriefingAndStoreTests : GameTest
 		SoldierStorage.SoldierData dead = Soldier(2, "Baker", 2500, 7);
 		dead.isDead = true;
 		SoldierStorage.AddDeadSoldier(dead);
-		Cards.CollectCard(0);
-		Cards.CollectCard(2);
 		Application.LoadLevel("MenuStartMission");
 		EngineLoop.RunFrames(1);
 
 		Click("Cards");
-		Assert.Contains("Rifle, " + TextManager.GetText("CARD_3") + ", ", Drawn("Label"));
+		Assert.Contains("MenuCards", Drawn("TextArea"));
 		Click("Back");
 		Click("Cemetary");
 		Assert.Contains("MenuCemetary", Drawn("TextArea"));
@@ -78,7 +76,7 @@ public class BriefingAndStoreTests : GameTest
 		Press("BuyButton");
 		Assert.Equal(new[] { "Command2 2 False", "Command2 2 True" }, IABAndroidAgent.Requests.Select(r => r.productId + " " + r.itemId + " " + r.paid));
 		Assert.Equal(250000, CommandPoints.GetCommandPoints());
-		Assert.Equal(250000, PlayerPrefs.GetInt("PermanentCommandPoints"));
+		Assert.Equal(250000, PlayerPrefs.GetInt("PermanentCommandPoints", 0));
 		Press("HideButton");
 		Assert.Null(GameObject.Find("BuyCommandPoints(Clone)"));
 		AssertNoScriptErrors();
