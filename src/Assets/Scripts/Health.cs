@@ -6,7 +6,7 @@ public class Health : MonoBehaviour
 
 	private float originalHitPoints;
 
-	void Start()
+	void Awake()
 	{
 		originalHitPoints = hitPoints;
 	}
