@@ -11,7 +11,8 @@ public struct POINTER_INFO
 
 	public enum POINTER_TYPE
 	{
-		MOUSE
+		MOUSE,
+		TOUCHPAD
 	}
 
 	public INPUT_EVENT evt;

@@ -23,6 +23,9 @@ public class UIButton : MonoBehaviour, IUIObject
 
 	private EZInputDelegate inputDelegate;
 
+	// The button that the finger came down on (EZ GUI's UI manager keeps it while the finger is down).
+	private static UIButton touched;
+
 	public string Text
 	{
 		get { return text; }
@@ -115,5 +118,54 @@ public class UIButton : MonoBehaviour, IUIObject
 			}
 		}
 		Debug.LogError("Trying to Invoke method: " + scriptWithMethodToInvoke.GetType().Name + "." + methodToInvoke + " couldn't be called.");
+	}
+
+	// EZ GUI's UI manager, before the scripts' Update: a finger that comes down on an enabled, shown button drags from it
+	// while it moves (the button's input delegates hear DRAG from a touch pointer) and taps it when lifted over it.
+	internal static void DeliverTouches(Touch[] touches)
+	{
+		if (touches.Length != 1)
+		{
+			return;
+		}
+		UIButton under = ButtonAt(touches[0].position);
+		if (touches[0].phase == TouchPhase.Began)
+		{
+			touched = under;
+		}
+		else if (touches[0].phase == TouchPhase.Moved && touched != null && touched.inputDelegate != null)
+		{
+			POINTER_INFO ptr = new POINTER_INFO();
+			ptr.evt = POINTER_INFO.INPUT_EVENT.DRAG;
+			ptr.type = POINTER_INFO.POINTER_TYPE.TOUCHPAD;
+			touched.inputDelegate(ref ptr);
+		}
+		else if (touches[0].phase == TouchPhase.Ended)
+		{
+			if (touched != null && touched == under)
+			{
+				touched.Press();
+			}
+			touched = null;
+		}
+	}
+
+	// The enabled, shown button whose rectangle, as its camera shows it, holds the screen point.
+	static UIButton ButtonAt(Vector2 point)
+	{
+		foreach (UIButton button in FindObjectsOfType(typeof(UIButton)))
+		{
+			if (button.controlState == CONTROL_STATE.DISABLED || button.hidden || button.renderCamera == null || button.transform.lossyScale == Vector3.zero)
+			{
+				continue;
+			}
+			Vector3 topLeft = button.renderCamera.WorldToScreenPoint(button.transform.TransformPoint(button.TopLeft));
+			Vector3 bottomRight = button.renderCamera.WorldToScreenPoint(button.transform.TransformPoint(button.BottomRight));
+			if (point.x >= topLeft.x && point.x <= bottomRight.x && point.y >= bottomRight.y && point.y <= topLeft.y)
+			{
+				return button;
+			}
+		}
+		return null;
 	}
 }

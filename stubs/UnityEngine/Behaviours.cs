@@ -452,6 +452,7 @@ namespace UnityEngine
 			pendingTouches.Clear();
 
 			RunStarts();
+			UIButton.DeliverTouches(touches);
 			fixedElapsed += deltaTime;
 			while (fixedDeltaTime > 0f && fixedElapsed >= fixedDeltaTime - 1e-6)
 			{
