@@ -11,14 +11,24 @@ public class InLevelTests : GameTest
 	SpriteText[] cpDigits;
 	SpriteText[] dogTagDigits;
 
-	// A level as its scene holds it: camera, settings, features, level end, a soldier, the HUD, the map and the HQ menu.
-	void BuildLevel(int commandPoints)
+	// A level as its scene holds it (camera, settings, features, level end, a soldier, the HUD, the map, the HQ menu and
+	// what the test adds), started as the briefing starts it.
+	void BuildLevel(int commandPoints, System.Action more = null)
 	{
 		StartGame();
 		CommandPoints.SetCommandPoints(commandPoints);
 		DogTags.AddDogTags(7);
-		LevelStatics.ResetLevelStatics();
+		EngineLoop.RegisterScene("Level1", 2, () =>
+		{
+			BuildScene();
+			more?.Invoke();
+		});
+		LoadLevelWithLoadScreen.Level(2);
+		EngineLoop.RunSeconds(1f);
+	}
 
+	void BuildScene()
+	{
 		Make<Camera>("Main Camera", "MainCamera").gameObject.AddComponent<CameraFollowTarget>();
 		Make<LevelSettings>("Settings", "Settings");
 		GameObject features = Make<Transform>("Features", "Features").gameObject;
@@ -62,7 +72,6 @@ public class InLevelTests : GameTest
 		populator.listItem = new[] { row, row };
 		storeList = Make<UIScrollList>("ItemList", "Untagged", hq);
 		populator.gameObject.AddComponent<InGameMenu>().itemList = storeList;
-		EngineLoop.RunSeconds(1f);
 	}
 
 	static SpriteText[] Digits(int count, Transform bar)
@@ -118,17 +127,31 @@ public class InLevelTests : GameTest
 		Assert.True(pauseMenu.IsMenuShowing());
 
 		StoreItem(3).Press();
-		Assert.Equal(4000, CommandPoints.GetCommandPoints());
+		StoreItem(2).Press();
+		Assert.Equal(3000, CommandPoints.GetCommandPoints());
+		Assert.Equal(Vector3.one * 0.001f, Purchased(2));
 		CloseHq(0.5f);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.False(pauseMenu.IsMenuShowing());
 		EngineLoop.RunSeconds(3f);
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, grenade.controlState);
 		Assert.Equal("1", grenade.Text);
 		grenade.Press();
 		Assert.Equal(Ammunition.AmmunitionType.Grenade, soldierShoot.activeAmmunition);
 		EngineLoop.RunSeconds(15f);
-		Assert.Equal("4000", Shown(cpDigits));
+		Assert.Equal("3000", Shown(cpDigits));
+
+		// The HQ shown again lists its items anew, the intel now marked as bought.
+		OpenHq();
+		Assert.Equal(3, storeList.Count);
+		Assert.Equal(Vector3.one, Purchased(2));
+		Assert.Equal(Vector3.one * 0.001f, Purchased(3));
 		AssertNoScriptErrors();
+	}
+
+	Vector3 Purchased(int id)
+	{
+		return StoreItem(id).transform.Find("Purchased").localScale;
 	}
 
 	// Each item of the HQ store, bought with just its price or one CP short.
@@ -217,10 +240,13 @@ public class InLevelTests : GameTest
 		gameButtons.uiPause = Prefab(Make<UIButtonsState>("UiPause").gameObject.AddComponent<GUITexture>());
 		gameButtons.uiSpecialWeapon = Prefab(Make<UIButtonsStateSpecial>("UiSpecial").gameObject.AddComponent<GUITexture>());
 		EngineLoop.RunFrames(1);
-		EngineLoop.Touch(new Vector2(780f, 20f), TouchPhase.Began);
-		EngineLoop.RunFrames(1);
-		EngineLoop.Touch(new Vector2(780f, 20f), TouchPhase.Ended);
-		EngineLoop.RunFrames(1);
+		TouchPauseCorner();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(pauseMenu.IsMenuShowing());
+		CloseHq(0.5f);
+		Assert.Equal(1f, Time.timeScale);
+
+		TouchPauseCorner();
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(pauseMenu.IsMenuShowing());
 		Find("AbandonButton").Press();
@@ -228,6 +254,14 @@ public class InLevelTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal("Debrief", Application.loadedLevelName);
 		AssertNoScriptErrors();
+	}
+
+	static void TouchPauseCorner()
+	{
+		EngineLoop.Touch(new Vector2(780f, 20f), TouchPhase.Began);
+		EngineLoop.RunFrames(1);
+		EngineLoop.Touch(new Vector2(780f, 20f), TouchPhase.Ended);
+		EngineLoop.RunFrames(1);
 	}
 
 	[Fact]

@@ -372,20 +372,20 @@ public class MissionTests : GameTest
 		return ammo;
 	}
 
-	// Grenades and bazookas, dragged from their button, hit the tapped enemy and not the thrower.
+	// Grenades and bazookas, dragged from their button, hit the enemy they are dropped on and not the thrower.
 	[Theory]
 	[InlineData(Ammunition.AmmunitionType.Grenade)]
 	[InlineData(Ammunition.AmmunitionType.Bazooka)]
 	public void SpecialWeaponHitsTheTappedEnemy(Ammunition.AmmunitionType weapon)
 	{
-		SoldierShoot shoot = null;
 		CharacterSoldier soldier = null;
 		CharacterEnemy enemy = null;
+		Transform button = null;
 		StartLevel(1, () =>
 		{
 			LevelStatics.AddGrenades(1);
 			LevelStatics.AddBazookas(1);
-			shoot = AddSoldierShoot();
+			SoldierShoot shoot = AddSoldierShoot();
 			shoot.grenadePrefab = AmmoPrefab("Grenade");
 			shoot.bazookaPrefab = AmmoPrefab("Rocket");
 			GameObject.FindWithTag("Features").AddComponent<CountAreaDamage>();
@@ -393,10 +393,20 @@ public class MissionTests : GameTest
 			soldier = AddSoldier(Vector3.zero, SoldierStorage.SoldierRanks.Rookie);
 			enemy = AddEnemy(new Vector3(20f, 0f, 0f), "Enemy");
 			enemy.canShoot = false;
+			// The weapon's HUD button, facing the camera in the screen's lower left corner.
+			UIActionBtn weaponButton = new GameObject("WeaponButton").AddComponent<UIActionBtn>();
+			weaponButton.width = weaponButton.height = 60f;
+			button = weaponButton.transform;
+			button.position = new Vector3(-300f, 0f, -150f);
+			button.rotation = Quaternion.Euler(90f, 0f, 0f);
+			button.gameObject.AddComponent<InGameButtonSpecialDrag>().ammoType = weapon;
 		});
 		EngineLoop.RunFrames(1);
-		shoot.activeAmmunition = weapon;
-		shoot.StartMeterDrawing();
+		Vector3 from = Camera.main.WorldToScreenPoint(button.position);
+		Vector3 to = Camera.main.WorldToScreenPoint(enemy.transform.position);
+		EngineLoop.Touch(new Vector2(from.x, from.y), TouchPhase.Began);
+		EngineLoop.RunFrames(1);
+		EngineLoop.Touch(new Vector2(to.x, to.y), TouchPhase.Moved);
 		EngineLoop.RunFrames(1);
 
 		Tap(enemy.transform.position);

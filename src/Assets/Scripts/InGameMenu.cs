@@ -6,7 +6,8 @@ public class InGameMenu : TopBarUpdate
 
 	private string[] items = { "Paratrooper", "Medipack", "Intelpack", "Grenade", "Bazooka", "AirStrike" };
 
-	void Start()
+	// Each time the HQ is shown: the list anew, with what is already bought marked
+	public void FillList()
 	{
 		ListPopulatorInGame populator = GetComponent<ListPopulatorInGame>();
 		populator.ClearList(itemList);

@@ -132,6 +132,11 @@ public class InGameMenuMove : MonoBehaviour
                 isHideAnimating = false;
 
                 PauseGame.Unpause();
+                features.GetComponent<PauseMenu>().HidePauseMenu();
+                foreach (GameButtons gameButtons in FindObjectsOfType(typeof(GameButtons)))
+                {
+                    gameButtons.ActivateButtons();
+                }
                 GameObject.Find("ButtonActions").GetComponent<InGameButtons>().ShowHiddenedButtons();
                 if (Application.loadedLevelName == "boot_camp")
                 {

@@ -63,6 +63,7 @@ public class MapMove : MonoBehaviour
 			showHq = false;
 			GameObject.FindGameObjectWithTag("Features").GetComponent<PauseMenu>().ShowPauseMenu();
 			((InGameMenuMove)FindObjectsOfType(typeof(InGameMenuMove))[0]).ShowHQ(0f);
+			((InGameMenu)FindObjectsOfType(typeof(InGameMenu))[0]).FillList();
 		}
 		else
 		{
