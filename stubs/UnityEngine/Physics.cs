@@ -108,10 +108,12 @@ namespace UnityEngine
 		}
 	}
 
-	// Keeps its fields and the forces it was given; unless kinematic it falls until it touches a solid collider.
+	// Unless kinematic, the physics step moves it by its velocity, which the forces it was given change, gravity pulls and drag
+	// slows, until it touches a solid collider.
 	public sealed class Rigidbody : Component
 	{
 		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
 		public float drag { get; set; }
 		public Vector3 velocity { get; set; }
 		internal Vector3 force;
@@ -300,7 +302,8 @@ namespace UnityEngine
 			return a.box.Intersects(b.box);
 		}
 
-		// The physics step after FixedUpdate: gravity only, no other forces and no solver.
+		// The physics step after FixedUpdate, no solver: as Unity's default force mode on a body of mass 1, the forces given
+		// since the last step add force * dt to the velocity once; drag takes velocity * drag * dt off it.
 		internal static void Fall(float dt)
 		{
 			Rigidbody[] falling = EngineLoop.sceneObjects.Where(g => !g.gone && g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).Where(b => !b.isKinematic).ToArray();
@@ -311,12 +314,14 @@ namespace UnityEngine
 			List<Collider> solid = Colliders(~0).Where(c => !c.isTrigger).ToList();
 			foreach (Rigidbody body in falling)
 			{
+				Vector3 force = body.force;
+				body.force = Vector3.zero;
 				if (Rests(body.host, solid))
 				{
 					body.velocity = Vector3.zero;
 					continue;
 				}
-				body.velocity = body.velocity + gravity * dt;
+				body.velocity = (body.velocity + (force + (body.useGravity ? gravity : Vector3.zero)) * dt) * Math.Max(0f, 1f - body.drag * dt);
 				body.transform.position = body.transform.position + body.velocity * dt;
 			}
 		}

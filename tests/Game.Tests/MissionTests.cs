@@ -407,21 +407,33 @@ public class MissionTests : GameTest
 		AssertNoScriptErrors();
 	}
 
+	// The shells, launched from the sky at markers around the tapped enemy, fly to them and explode on the ground there.
 	[Fact]
-	public void AirStrikeLaunchesShellsAtTheTappedGround()
+	public void AirStrikeOnAnEnemyShellsTheGroundAroundIt()
 	{
 		SoldierShoot shoot = null;
+		CharacterEnemy enemy = null;
 		StartLevel(1, () =>
 		{
 			LevelStatics.AddAirStrikes(1);
 			shoot = AddSoldierShoot();
 			shoot.airStrikeAmmoPrefab = AmmoPrefab("Shell");
+			shoot.airStrikeAmmoPrefab.rigidbody.useGravity = false;
+			SphereCollider fuse = shoot.airStrikeAmmoPrefab.gameObject.AddComponent<SphereCollider>();
+			fuse.isTrigger = true;
+			fuse.radius = 0.1f;
+			AreaDamage blast = shoot.airStrikeAmmoPrefab.GetComponent<AreaDamage>();
+			blast.damageRadius = blast.damageReductionDistance = 12f;
+			GameObject.FindWithTag("Features").AddComponent<CountAreaDamage>();
+			Camera.main.gameObject.AddComponent<DecalSystem>();
 			AddSoldier(Vector3.zero, SoldierStorage.SoldierRanks.Rookie);
+			enemy = AddEnemy(new Vector3(30f, 0f, 30f), "Enemy");
+			enemy.canShoot = false;
 		});
 		EngineLoop.RunFrames(1);
 		shoot.StartMeterDrawing();
 		EngineLoop.RunFrames(1);
-		Vector3 point = new Vector3(30f, 0f, 30f);
+		Vector3 point = enemy.transform.position;
 
 		Tap(point);
 		EngineLoop.RunFrames(1);
@@ -433,6 +445,9 @@ public class MissionTests : GameTest
 		AreaDamage[] shells = UnityEngine.Object.FindObjectsOfType(typeof(AreaDamage)).Cast<AreaDamage>().ToArray();
 		Assert.Equal(5, shells.Length);
 		Assert.All(shells, s => Assert.Contains(markers, m => Vector3.Dot(s.transform.forward, (m.transform.position - s.transform.position).normalized) > 0.9999f));
+		EngineLoop.RunSeconds(6f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(AreaDamage)));
+		Assert.True(enemy.isDead);
 		AssertNoScriptErrors();
 	}
 
