@@ -202,7 +202,6 @@ namespace UnityEngine
 	public static class EngineLoop
 	{
 		public const float FrameTime = 0.02f;
-		const int Seed = 12345;
 
 		internal static List<GameObject> sceneObjects = new List<GameObject>();
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -244,7 +243,7 @@ namespace UnityEngine
 		internal static List<GuiElement> drawing = new List<GuiElement>();
 		static List<GuiElement> drawn = drawing;
 
-		internal static System.Random random = new System.Random(Seed);
+		internal static System.Random random = new System.Random();
 		internal static int targetFrameRate = -1;
 		static bool quitRequested;
 
@@ -258,7 +257,8 @@ namespace UnityEngine
 		// What the last OnGUI pass drew.
 		public static IList<GuiElement> Drawn { get { return drawn; } }
 
-		// Everything back to the start: no objects, no assets, no scenes, time 0, fresh Random, PlayerPrefs read again.
+		// Everything back to the start: no objects, no assets, no scenes, time 0, PlayerPrefs read again, and Random, as on
+		// each start of Unity, on a new sequence.
 		public static void Reset()
 		{
 			foreach (GameObject g in sceneObjects.ToArray())
@@ -313,7 +313,7 @@ namespace UnityEngine
 			OpenedUrls.Clear();
 			Screenshots.Clear();
 			Log.Clear();
-			random = new System.Random(Seed);
+			random = new System.Random();
 			targetFrameRate = -1;
 			buildingAsset = false;
 			inFrame = false;

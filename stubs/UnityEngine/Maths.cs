@@ -406,9 +406,14 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 	}
 
-	// Seeded by EngineLoop.Reset, so that runs repeat.
+	// A new sequence on each EngineLoop.Reset (a start of the program), unless seed is set.
 	public sealed class Random
 	{
+		public static int seed
+		{
+			set { EngineLoop.random = new System.Random(value); }
+		}
+
 		// Range(int) leaves max out; Range(float) and value can reach max.
 		public static int Range(int min, int max)
 		{

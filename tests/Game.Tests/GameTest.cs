@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
 		Environment.SetEnvironmentVariable("NTP_SERVER", null);
 		EngineLoop.Reset();
+		UnityEngine.Random.seed = 12345;
 		foreach (KeyValuePair<FieldInfo, object> field in initialStatics)
 		{
 			Restore(field.Key, field.Value);
