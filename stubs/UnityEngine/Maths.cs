@@ -414,10 +414,11 @@ namespace UnityEngine
 			set { EngineLoop.random = new System.Random(value); }
 		}
 
-		// Range(int) leaves max out; Range(float) and value can reach max.
+		// Range(int) never returns max unless it equals min; with min above max the two are swapped, as Unity's own code
+		// does it: min - (0 .. min - max - 1). Range(float) and value can reach max.
 		public static int Range(int min, int max)
 		{
-			return max <= min ? min : EngineLoop.random.Next(min, max);
+			return max == min ? min : min < max ? EngineLoop.random.Next(min, max) : min - EngineLoop.random.Next(0, min - max);
 		}
 
 		public static float Range(float min, float max)

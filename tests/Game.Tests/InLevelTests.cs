@@ -126,7 +126,7 @@ public class InLevelTests : GameTest
 		Assert.Equal("1", grenade.Text);
 		grenade.Press();
 		Assert.Equal(Ammunition.AmmunitionType.Grenade, soldierShoot.activeAmmunition);
-		EngineLoop.RunSeconds(15f);
+		EngineLoop.RunSeconds(4f);
 		Assert.Equal("4000", Shown(cpDigits));
 		AssertNoScriptErrors();
 	}
