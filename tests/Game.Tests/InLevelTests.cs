@@ -138,7 +138,7 @@ public class InLevelTests : GameTest
 		Assert.Equal("1", grenade.Text);
 		grenade.Press();
 		Assert.Equal(Ammunition.AmmunitionType.Grenade, soldierShoot.activeAmmunition);
-		EngineLoop.RunSeconds(15f);
+		EngineLoop.RunSeconds(4f);
 		Assert.Equal("3000", Shown(cpDigits));
 
 		// The HQ shown again lists its items anew, the intel now marked as bought.
