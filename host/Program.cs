@@ -49,7 +49,9 @@ public static class Program
 	public static void RegisterScenes()
 	{
 		Register("MenuMain", BuildMenuMain);
-		Register("MenuUpgrades", BuildMenuUpgrades);
+		Register("MenuUpgrades", () => Texts(Menu<MenuUpgrades>(), "MoneyAmount", "DogTagsAmount"));
+		Register("MenuAngryChickenBriefing", () => Texts(Menu<MenuAngryChickenBriefing>(), "Text_title", "Text_body"));
+		Register("MenuAngryChickensDebrief", () => Menu<MenuAngryChickensDebrief>());
 		Register("LevelSelect", () => Menu<LevelSelectMenu>());
 		Register("MenuSingleMissions", () => Menu<MenuSingleMission>());
 		Register("MenuReset", () => Menu<MenuReset>());
@@ -104,12 +106,12 @@ public static class Program
 		menu.ExitDialog = EngineLoop.MakePrefab(exitDialog);
 	}
 
-	static void BuildMenuUpgrades()
+	// The GUIText objects that the menu finds by name, as its children.
+	static void Texts(Component menu, params string[] names)
 	{
-		MenuUpgrades menu = Menu<MenuUpgrades>();
-		foreach (string child in new string[] { "MoneyAmount", "DogTagsAmount" })
+		foreach (string name in names)
 		{
-			GameObject text = new GameObject(child);
+			GameObject text = new GameObject(name);
 			text.AddComponent<GUIText>();
 			text.transform.parent = menu.transform;
 		}

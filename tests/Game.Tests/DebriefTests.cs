@@ -166,13 +166,6 @@ public class DebriefTests : GameTest
 	public void AngryChickenBriefingStartsTheLevelAndItsDebriefReturnsToTheMenu()
 	{
 		StartGame();
-		EngineLoop.RegisterScene("MenuAngryChickenBriefing", () =>
-		{
-			new GameObject("Text_title").AddComponent<GUIText>();
-			new GameObject("Text_body").AddComponent<GUIText>();
-			new GameObject("Menu").AddComponent<MenuAngryChickenBriefing>();
-		});
-		EngineLoop.RegisterScene("MenuAngryChickensDebrief", () => new GameObject("Menu").AddComponent<MenuAngryChickensDebrief>());
 		Application.LoadLevel("MenuAngryChickenBriefing");
 		EngineLoop.RunFrames(1);
 		Assert.Equal("Angry Chickens", GameObject.Find("Text_title").guiText.text);
