@@ -25,6 +25,11 @@ public static class Program
 		while (true)
 		{
 			string screen = Settle();
+			foreach (string url in EngineLoop.OpenedUrls)
+			{
+				Console.WriteLine("Opened the web page " + url);
+			}
+			EngineLoop.OpenedUrls.Clear();
 			if (screen != shown)
 			{
 				Console.Write(screen);
