@@ -142,7 +142,8 @@ public static class Program
 	static string Describe()
 	{
 		StringBuilder text = new StringBuilder();
-		string scene = Application.loadedLevelName;
+		// A level loaded by build number that the host does not register has no name: it is shown by its number.
+		string scene = Application.loadedLevelName == "" ? "level " + Application.loadedLevel : Application.loadedLevelName;
 		text.AppendLine();
 		text.AppendLine("== " + scene + (builtScenes.Contains(scene) ? " ==" : " == (a scene this host does not build: empty)"));
 		string buttons = "";
