@@ -25,6 +25,11 @@ public static class Program
 		while (true)
 		{
 			string screen = Settle();
+			foreach (string url in EngineLoop.OpenedUrls)
+			{
+				Console.WriteLine("Opened the web page " + url);
+			}
+			EngineLoop.OpenedUrls.Clear();
 			if (screen != shown)
 			{
 				Console.Write(screen);
@@ -49,7 +54,9 @@ public static class Program
 	public static void RegisterScenes()
 	{
 		Register("MenuMain", BuildMenuMain);
-		Register("MenuUpgrades", BuildMenuUpgrades);
+		Register("MenuUpgrades", () => Texts(Menu<MenuUpgrades>(), "MoneyAmount", "DogTagsAmount"));
+		Register("MenuAngryChickenBriefing", () => Texts(Menu<MenuAngryChickenBriefing>(), "Text_title", "Text_body"));
+		Register("MenuAngryChickensDebrief", () => Menu<MenuAngryChickensDebrief>());
 		Register("LevelSelect", () => Menu<LevelSelectMenu>());
 		Register("MenuSingleMissions", () => Menu<MenuSingleMission>());
 		Register("MenuReset", () => Menu<MenuReset>());
@@ -104,12 +111,12 @@ public static class Program
 		menu.ExitDialog = EngineLoop.MakePrefab(exitDialog);
 	}
 
-	static void BuildMenuUpgrades()
+	// The GUIText objects that the menu finds by name, as its children.
+	static void Texts(Component menu, params string[] names)
 	{
-		MenuUpgrades menu = Menu<MenuUpgrades>();
-		foreach (string child in new string[] { "MoneyAmount", "DogTagsAmount" })
+		foreach (string name in names)
 		{
-			GameObject text = new GameObject(child);
+			GameObject text = new GameObject(name);
 			text.AddComponent<GUIText>();
 			text.transform.parent = menu.transform;
 		}
@@ -135,7 +142,8 @@ public static class Program
 	static string Describe()
 	{
 		StringBuilder text = new StringBuilder();
-		string scene = Application.loadedLevelName;
+		// A level loaded by build number that the host does not register has no name: it is shown by its number.
+		string scene = Application.loadedLevelName == "" ? "level " + Application.loadedLevel : Application.loadedLevelName;
 		text.AppendLine();
 		text.AppendLine("== " + scene + (builtScenes.Contains(scene) ? " ==" : " == (a scene this host does not build: empty)"));
 		string buttons = "";
