@@ -67,7 +67,8 @@ public class AreaDamage : MonoBehaviour {
 			}
 		}
 		
-		StartCoroutine(WaitToDestroy(explosionTime, tempExplosion));
+		// the grenade goes at once: the camera keeps the explosion's timer running
+		Camera.main.GetComponent<CameraFollowTarget>().StartCoroutine(WaitToDestroy(explosionTime, tempExplosion));
 
         GameObject tmpFeaturesTemp = GameObject.FindGameObjectWithTag("Features");
 		if (tmpFeaturesTemp!=null)
@@ -99,7 +100,7 @@ public class AreaDamage : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider other)
 	{
-		if (useTrigger)
+		if (useTrigger && !isExploded)
 		{
 			Explosion();
 		}

@@ -142,7 +142,7 @@ public class VehicleBase : Blink {
 		
 		if (movementDust!=null)
 		{
-			movementDust.audio.Pause();
+			movementDust.audio.Play();
 			movementDust.GetComponent<ParticleEmitter>().emit = true;
 		}
 		

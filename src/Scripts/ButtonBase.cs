@@ -14,7 +14,7 @@ public class ButtonBase : MonoBehaviour
             RaycastHit hit = new RaycastHit();
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
-            if (Physics.Raycast(ray, out hit, GameSettings.clickHitAccuracy) && transform.name == hit.transform.name)
+            if (Physics.Raycast(ray, out hit, GameSettings.clickHitAccuracy) && transform == hit.transform)
             {
                 CommandPoints.AddCommandPoints(742);
             }

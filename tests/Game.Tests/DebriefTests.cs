@@ -17,7 +17,7 @@ public class DebriefTests : GameTest
 		LoadLevelWithLoadScreen.Level(2);
 		EngineLoop.RunFrames(1);
 		Squad("Carter").HitCharacter(100f, null, false, Vector3.zero, 0f, 0f, false, CountAreaDamage.DamageType.Explosion);
-		EngineLoop.RunSeconds(6f);
+		EngineLoop.RunSeconds(5.9f);
 
 		Assert.Equal("Debrief", Application.loadedLevelName);
 		Assert.Equal("Mission accomplished", Find<SpriteText>("Topic").Text);
@@ -149,6 +149,7 @@ public class DebriefTests : GameTest
 		chicken.AddComponent<Health>();
 		GameObject explosion = new GameObject("Explosion");
 		explosion.AddComponent<AudioSource>();
+		explosion.AddComponent<ParticleSystem>();
 		ZombieChicken zombieChicken = chicken.AddComponent<ZombieChicken>();
 		zombieChicken.explosionPrefab = EngineLoop.MakePrefab(explosion).transform;
 		zombieChicken.attackDistance = 3f;
@@ -159,6 +160,8 @@ public class DebriefTests : GameTest
 		Assert.True(chicken == null);
 		Assert.Equal(20f, soldier.GetComponent<Health>().hitPoints);
 		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+		EngineLoop.RunSeconds(11f);
+		Assert.Null(GameObject.Find("Explosion(Clone)"));
 		AssertNoScriptErrors();
 	}
 

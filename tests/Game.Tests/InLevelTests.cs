@@ -225,6 +225,21 @@ public class InLevelTests : GameTest
 		Assert.Equal("DISABLED ", State("BazookaButton"));
 	}
 
+	// A buy button pulses while it can be pressed; stopped and started again, it keeps one pulse, not two.
+	[Fact]
+	public void BuyButtonPulsesInOneRhythmAfterARestart()
+	{
+		BuildLevel(0);
+		UIActionBtn buy = Program.Button("BuyButton", null, null);
+		buy.gameObject.AddComponent<AnimateButton>().isBuyButton = true;
+		EngineLoop.RunSeconds(0.3f);
+		buy.SetControlState(UIButton.CONTROL_STATE.DISABLED);
+		EngineLoop.RunSeconds(0.3f);
+		buy.SetControlState(UIButton.CONTROL_STATE.NORMAL);
+		EngineLoop.RunSeconds(0.9f);
+		Assert.InRange(buy.transform.localScale.x, 0.8f, 0.88f);
+	}
+
 	static string State(string button)
 	{
 		return Find(button).controlState + " " + Find(button).Text;
@@ -232,14 +247,29 @@ public class InLevelTests : GameTest
 
 	// The older HUD: GUITexture buttons in the screen corners that GameButtons checks against the touch.
 	[Fact]
-	public void PauseTouchPausesTheGameAndAbandonLoadsDebrief()
+	public void WeaponMapAndPauseTouchesSwitchOrPauseAndAbandonLoadsDebrief()
 	{
 		BuildLevel(0);
 		GameButtons gameButtons = Make<GameButtons>("GameButtons");
 		gameButtons.uiMap = Prefab(Make<UIButtonsState>("UiMap").gameObject.AddComponent<GUITexture>());
 		gameButtons.uiPause = Prefab(Make<UIButtonsState>("UiPause").gameObject.AddComponent<GUITexture>());
 		gameButtons.uiSpecialWeapon = Prefab(Make<UIButtonsStateSpecial>("UiSpecial").gameObject.AddComponent<GUITexture>());
+		UIActionBtn mapBack = Program.Button("MapBackButton", GameObject.Find("ButtonActions").GetComponent<InGameButtons>(), "HideMap");
 		EngineLoop.RunFrames(1);
+		LevelStatics.AddGrenades(1);
+		LevelStatics.AddBazookas(1);
+		TouchCorner(new Vector2(780f, 460f));
+		TouchCorner(new Vector2(780f, 460f));
+		Assert.Equal(Ammunition.AmmunitionType.Bazooka + " B(1)", soldierShoot.activeAmmunition + " " + soldierShoot.activeAmmunitionString);
+
+		TouchCorner(new Vector2(20f, 20f));
+		EngineLoop.RunFrames(1);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.NotEqual(Vector3.zero, GameObject.Find("MapView").transform.localScale);
+		mapBack.Press();
+		EngineLoop.RunFrames(1);
+		Assert.Equal(1f, Time.timeScale);
+
 		TouchPauseCorner();
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(pauseMenu.IsMenuShowing());
@@ -258,9 +288,14 @@ public class InLevelTests : GameTest
 
 	static void TouchPauseCorner()
 	{
-		EngineLoop.Touch(new Vector2(780f, 20f), TouchPhase.Began);
+		TouchCorner(new Vector2(780f, 20f));
+	}
+
+	static void TouchCorner(Vector2 point)
+	{
+		EngineLoop.Touch(point, TouchPhase.Began);
 		EngineLoop.RunFrames(1);
-		EngineLoop.Touch(new Vector2(780f, 20f), TouchPhase.Ended);
+		EngineLoop.Touch(point, TouchPhase.Ended);
 		EngineLoop.RunFrames(1);
 	}
 

@@ -319,6 +319,40 @@ public class MissionTests : GameTest
 		AssertNoScriptErrors();
 	}
 
+	// A soldier turned away from the world axes dodges (as under a landing paratrooper) only where no wall stands.
+	[Fact]
+	public void TurnedSoldiersDodgeClearOfAWall()
+	{
+		CharacterSoldier[] soldiers = new CharacterSoldier[8];
+		StartLevel(1, () =>
+		{
+			for (int i = 0; i < soldiers.Length; i++)
+			{
+				soldiers[i] = AddSoldier(new Vector3(0f, 0f, 30f * i), SoldierStorage.SoldierRanks.Rookie);
+				soldiers[i].transform.Rotate(0f, 90f, 0f);
+			}
+			GameObject wall = new GameObject("Wall");
+			wall.transform.position = new Vector3(4f, 1f, 100f);
+			wall.AddComponent<BoxCollider>().size = new Vector3(2f, 4f, 400f);
+		});
+		EngineLoop.RunFrames(1);
+		SoldierSeparator separator = new GameObject("Separator").AddComponent<SoldierSeparator>();
+		Vector3[] starts = soldiers.Select(s => s.transform.position).ToArray();
+
+		foreach (CharacterSoldier soldier in soldiers)
+		{
+			separator.Dodge(soldier.transform, false);
+		}
+		EngineLoop.RunSeconds(3f);
+
+		for (int i = 0; i < soldiers.Length; i++)
+		{
+			Assert.True(soldiers[i].transform.position.x < 3f);
+			Assert.True(Flat(soldiers[i].transform.position, starts[i]) > 4f);
+		}
+		AssertNoScriptErrors();
+	}
+
 	static SoldierShoot AddSoldierShoot()
 	{
 		SoldierShoot shoot = GameObject.FindWithTag("Features").AddComponent<SoldierShoot>();
@@ -490,13 +524,16 @@ public class MissionTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	[Fact]
-	public void SoldiersIdleEachInTheirOwnWay()
+	// Each soldier gets an idle of its own while there are enough; more soldiers than idles share them.
+	[Theory]
+	[InlineData(3)]
+	[InlineData(4)]
+	public void SoldiersIdleEachInTheirOwnWay(int soldiers)
 	{
 		StartLevel(1, () =>
 		{
 			new GameObject("Idles").AddComponent<RandomIdleAnimation>().useLateUpdate = true;
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < soldiers; i++)
 			{
 				AddSoldier(new Vector3(10f * i, 0f, 0f), SoldierStorage.SoldierRanks.Rookie).idleAnimations = new string[] { "idle_smoke", "idle_look", "idle_stretch" };
 			}
@@ -505,12 +542,13 @@ public class MissionTests : GameTest
 		EngineLoop.RunFrames(2);
 
 		string[] idles = GameObject.FindGameObjectsWithTag("Soldier").Select(s => new[] { "idle_smoke", "idle_look", "idle_stretch" }.Single(a => s.animation.IsPlaying(a))).ToArray();
+		Assert.Equal(soldiers, idles.Length);
 		Assert.Equal(3, idles.Distinct().Count());
 		AssertNoScriptErrors();
 	}
 
-	// The paratrooper prefab: a falling soldier with a parachute; on landing a soldier of the squad takes its place.
-	static Transform ParatrooperPrefab()
+	// The paratrooper prefab: a falling soldier with (or without) a parachute; on landing a soldier of the squad takes its place.
+	static Transform ParatrooperPrefab(bool parachute)
 	{
 		Transform prefab = Prefab("Paratrooper");
 		GameObject paratrooper = prefab.gameObject;
@@ -521,7 +559,10 @@ public class MissionTests : GameTest
 		script.puffPrefab = Prefab("Puff");
 		script.soldierTransform = Rendered("SoldierModel", prefab).transform;
 		script.weaponTransform = Rendered("WeaponModel", prefab).transform;
-		Rendered("parachute", prefab).gameObject.AddComponent<Animation>();
+		if (parachute)
+		{
+			Rendered("parachute", prefab).gameObject.AddComponent<Animation>();
+		}
 		Transform soldier = Prefab("Soldier");
 		soldier.tag = "Soldier";
 		soldier.gameObject.AddComponent<CharacterController>();
@@ -532,14 +573,16 @@ public class MissionTests : GameTest
 		return prefab;
 	}
 
-	[Fact]
-	public void ParatrooperDropsInAndJoinsTheSquad()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ParatrooperDropsInAndJoinsTheSquad(bool parachute)
 	{
 		Paratroopers paratroopers = null;
 		StartLevel(1, () =>
 		{
 			paratroopers = GameObject.FindWithTag("Features").AddComponent<Paratroopers>();
-			paratroopers.paratrooperPrefab = ParatrooperPrefab();
+			paratroopers.paratrooperPrefab = ParatrooperPrefab(parachute);
 			GameObject.FindWithTag("Features").AddComponent<SoldierSeparator>();
 			AddSoldier(Vector3.zero, SoldierStorage.SoldierRanks.Rookie);
 		});

@@ -160,6 +160,7 @@ public class TurretsAndExplosionsTests : GameTest
 		// The barrel's decal came first; the grenade's reuses the pool's only decal.
 		Assert.Equal(new Vector3(0f, 0.25f, 0f), GameObject.Find("Decal(Clone)").transform.position);
 		EngineLoop.RunSeconds(2f);
+		Assert.Null(GameObject.Find("Explosion(Clone)"));
 		Assert.True(barrel == null);
 		Assert.NotNull(GameObject.Find("Dust(Clone)"));
 		AssertNoScriptErrors();

@@ -218,6 +218,9 @@ public class BriefingMenu : MonoBehaviour {
 			foreach (AnimationState state in tempSoldier.transform.animation)
 	                state.speed = Random.Range(0.4f, 1f);
 			tempSoldier.transform.parent = soldierTransformParent;
+			if(randomIdleAnimationScript != null) {
+					randomIdleAnimationScript.AddSoldier(tempSoldier);
+				}
 		}
 		itemCount = PlayerPurchasedStuff.GetItemCount(PlayerPurchasedStuff.ItemType.medic);
 		if (itemCount > 0) {

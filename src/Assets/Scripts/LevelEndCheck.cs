@@ -143,7 +143,7 @@ public class LevelEndCheck : MonoBehaviour
 		if(levelSettings != null)
 		{
 			if(isSuccess && 
-			   flurryCountValues["REPLAY_COUNTER"] >= 0)
+			   flurryCountValues["REPLAY_COUNTER"] > 0)
 			{
 				Dictionary<string, string> replayParams = new Dictionary<string, string>();
 				
@@ -1575,7 +1575,7 @@ public class LevelEndCheck : MonoBehaviour
 			StartFlurry();
 		}
 		
-		if(flurryCountValues.ContainsKey(myKey))
+		if(flurryCountValues != null && flurryCountValues.ContainsKey(myKey))
 		{
 			flurryCountValues[myKey] += myValue;
 		}

@@ -167,7 +167,7 @@ public class Paratrooper : MonoBehaviour
                         }
                         else
                         {
-                            CharacterSoldier tempSoldier = newSoldier.transform.GetComponent<CharacterSoldier>();
+                            CharacterSoldier tempSoldier = cameraFollowTargetScript.target.transform.GetComponent<CharacterSoldier>();
                             if(tempSoldier != null && tempSoldier.isDead == true)
                             {
                                 cameraFollowTargetScript.SetTarget(newSoldier);
@@ -190,12 +190,12 @@ public class Paratrooper : MonoBehaviour
             if( parachute != null)
             {
                 parachute.animation.CrossFade("parachute_land");
+                iTween.FadeTo(parachute.gameObject, 0f, destroyParatrooperTime);
             }
 
             soldierTransform.renderer.enabled = false;
             weaponTransform.renderer.enabled = false;
 
-            iTween.FadeTo(parachute.gameObject, 0f, destroyParatrooperTime);
 
             Destroy(myTransform.gameObject, destroyParatrooperTime);
 

@@ -69,10 +69,10 @@ public class RandomIdleAnimation : MonoBehaviour
             if (characterScript.GetIdleAnimationCount() > 0)
             {
                 randomIdles[i] = characterScript.SetRandomIdleAnimation();
-                // Check if the idle is unique, else run it again.
+                // Check if the idle is unique while the soldier's idles can still be, else run it again.
                 for (int j = 0; j < randomIdles.Length; j++)
                 {
-                    if (j != i && randomIdles[j] == randomIdles[i])
+                    if (j != i && randomIdles[j] == randomIdles[i] && i < characterScript.GetIdleAnimationCount())
                     {
                         i--;
                         break;

@@ -34,7 +34,7 @@ public class RankIndicator : MonoBehaviour
         rankIndicator = (Transform)Instantiate(rankIndicator, rankIndicator.position, rankIndicator.rotation);
 
         Rect pos = rankIndicator.guiTexture.pixelInset;
-        float ratio = Screen.width / Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
         pos.height = Screen.width * scaleFactor;
         pos.width = pos.height * ratio;
         pos.x = pos.width * -0.5f;

@@ -73,7 +73,7 @@ public class SoldierSeparator : MonoBehaviour
 
         while (true)
         {
-            Vector3 rayDirection = soldier.TransformDirection(point);
+            Vector3 rayDirection = point;
             if (Physics.Raycast(soldier.position + new Vector3(0.0f, 1.0f, 0.0f), rayDirection, minDistanceDodge))
             {
                 point = new Vector3(0.0f, 0.0f, 0.0f);

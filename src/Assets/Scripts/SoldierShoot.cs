@@ -58,6 +58,7 @@ public class SoldierShoot : MonoBehaviour {
     /*     AIR STRIKE STUFF     */
     public Transform airStrikeHitPositionIndicator;
     private Transform[] airStrikeHitPositionIndicators;
+    private int airStrikeNumber;
     public Transform airStrikeAmmoPrefab;
     public AudioClip[] airStrikeLaunchAudioClips;
     private RaycastHit airStrikeRayHit;
@@ -255,44 +256,53 @@ public class SoldierShoot : MonoBehaviour {
                 if (LevelStatics.IsBazookas())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.Bazooka;
+                    activeAmmunitionString = bazookaString + "(" + LevelStatics.GetBazookaCount() + ")";
                 }
                 else if (LevelStatics.IsAirStrikes())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.AirStrike;
+                    activeAmmunitionString = airStrikeString + "(" + LevelStatics.GetAirStrikeCount() + ")";
                 }
                 break;
             case Ammunition.AmmunitionType.Bazooka:
                 if (LevelStatics.IsAirStrikes())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.AirStrike;
+                    activeAmmunitionString = airStrikeString + "(" + LevelStatics.GetAirStrikeCount() + ")";
                 }
                 else if (LevelStatics.IsGrenades())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.Grenade;
+                    activeAmmunitionString = grenadeString + "(" + LevelStatics.GetGrendeCount() + ")";
                 }
                 break;
             case Ammunition.AmmunitionType.AirStrike:
                 if (LevelStatics.IsGrenades())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.Grenade;
+                    activeAmmunitionString = grenadeString + "(" + LevelStatics.GetGrendeCount() + ")";
                 }
                 else if (LevelStatics.IsBazookas())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.Bazooka;
+                    activeAmmunitionString = bazookaString + "(" + LevelStatics.GetBazookaCount() + ")";
                 }
                 break;
             default:
                 if (LevelStatics.IsGrenades())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.Grenade;
+                    activeAmmunitionString = grenadeString + "(" + LevelStatics.GetGrendeCount() + ")";
                 }
                 else if (LevelStatics.IsBazookas())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.Bazooka;
+                    activeAmmunitionString = bazookaString + "(" + LevelStatics.GetBazookaCount() + ")";
                 }
                 else if (LevelStatics.IsAirStrikes())
                 {
                     activeAmmunition = Ammunition.AmmunitionType.AirStrike;
+                    activeAmmunitionString = airStrikeString + "(" + LevelStatics.GetAirStrikeCount() + ")";
                 }
                 break;
         }
@@ -701,6 +711,7 @@ public class SoldierShoot : MonoBehaviour {
         {
             float distanceFromCenter;
 			float startingAngle = Random.Range(0, 0.7f);
+            airStrikeNumber++;
             for (int i = 0; i < airStrikeHitPositionIndicators.Length; i++)
             {
                 distanceFromCenter = Random.value * randomDistanceFromCenter;
@@ -723,7 +734,7 @@ public class SoldierShoot : MonoBehaviour {
                 ammo.GetComponent<AreaDamage>().SetShooter(shooter);
                 float delay = Random.value * 1.5f;
                 StartCoroutine(WaitToSetForce(delay, ammo));
-                StartCoroutine(WaitToSetHitPositionIndicatorOff(airStrikeHitPositionIndicatorLifeTime + delay, airStrikeHitPositionIndicators[i]));
+                StartCoroutine(WaitToSetHitPositionIndicatorOff(airStrikeHitPositionIndicatorLifeTime + delay, airStrikeHitPositionIndicators[i], airStrikeNumber));
             }
             if (airStrikeLaunchAudioClips != null && airStrikeLaunchAudioClips.Length > 0)
             {
@@ -744,10 +755,13 @@ public class SoldierShoot : MonoBehaviour {
         }
     }
 
-    IEnumerator WaitToSetHitPositionIndicatorOff(float seconds, Transform indicator)
+    IEnumerator WaitToSetHitPositionIndicatorOff(float seconds, Transform indicator, int strike)
     {
         yield return new WaitForSeconds(seconds);
-        indicator.GetComponent<ParticleEmitter>().emit = false;
+        if (strike == airStrikeNumber)
+        {
+            indicator.GetComponent<ParticleEmitter>().emit = false;
+        }
     }
 
     IEnumerator WaitToSetForce(float seconds, Transform ammo)

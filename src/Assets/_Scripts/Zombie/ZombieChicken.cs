@@ -213,7 +213,7 @@ public class ZombieChicken : AnimalBase
             }
             else if (newExplosionePrefab.GetComponent<ParticleSystem>() != null)
             {
-                StartCoroutine(WaitToDestroy(newExplosionePrefab.particleSystem.duration + newExplosionePrefab.particleSystem.startLifetime + 1, newExplosionePrefab));
+                Destroy(newExplosionePrefab.gameObject, newExplosionePrefab.particleSystem.duration + newExplosionePrefab.particleSystem.startLifetime + 1);
             }
 
             newExplosionePrefab.audio.Play();

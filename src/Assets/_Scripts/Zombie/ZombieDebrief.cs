@@ -62,6 +62,8 @@ public class ZombieDebrief : MonoBehaviour
 
             newHighScoreText.renderer.enabled = true;
             newHighScoreImage.renderer.enabled = true;
+            newHighScoreImage.localScale = Vector3.one;
+            newHighScoreText.localScale = Vector3.one;
             iTween.ScaleFrom(newHighScoreImage.gameObject, iTween.Hash("x", 0, "y", 0, "time", 1.2, "easeType", iTween.EaseType.spring));
             iTween.ScaleFrom(newHighScoreText.gameObject, iTween.Hash("x", 0, "y", 0, "time", 1.4, "easeType", iTween.EaseType.easeOutBounce));
 

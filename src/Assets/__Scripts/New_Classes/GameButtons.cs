@@ -293,6 +293,7 @@ public class GameButtons : MonoBehaviour
 					if (map != null) {
 
 						DeactivateButtons();
+						GameObject.Find("ButtonActions").GetComponent<InGameButtons>().MapClicked();
 					}
 					break;
 

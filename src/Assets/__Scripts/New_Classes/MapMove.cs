@@ -69,6 +69,10 @@ public class MapMove : MonoBehaviour
 		{
 			PauseGame.Unpause();
 			GameObject.Find("ButtonActions").GetComponent<InGameButtons>().ShowHiddenedButtons();
+			foreach (GameButtons gameButtons in FindObjectsOfType(typeof(GameButtons)))
+			{
+				gameButtons.ActivateButtons();
+			}
 
 			if (Application.loadedLevelName == "boot_camp")
 			{

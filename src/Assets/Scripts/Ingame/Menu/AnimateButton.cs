@@ -188,6 +188,7 @@ public class AnimateButton : MonoBehaviour
 	{
 		if (isPlay) {
 			isPlay = false;
+			StopAllCoroutines();
 			if (highlightTransform !=null) {
 				Color ht = highlightTransform.renderer.material.color;
 				ht.a = 0;

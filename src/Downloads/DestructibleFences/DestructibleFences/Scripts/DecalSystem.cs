@@ -201,12 +201,12 @@ public class DecalSystem : MonoBehaviour {
 				current = 0;
 			}
 			Color col = prefabArray[current].transform.renderer.material.color;
-			prefabArray[current].transform.renderer.material.color = col;
 			col.a -= Time.deltaTime * (1f/0.75f);
 			if(col.a < 0)
 			{
 				col.a = 0;
 			}
+			prefabArray[current].transform.renderer.material.color = col;
 		}
 	}
 }

@@ -45,7 +45,7 @@ public class DestructibleFence : Blink {
 				healthBar.UpdateHealthBar(health.hitPoints / health.GetOriginalHitPoints());
 			}
 			
-			if(health.hitPoints <= 0)
+			if(health.hitPoints <= 0 && health.hitPoints + hitForce > 0)
 			{
 				if(prisonerActivateTransform != null)
 				{

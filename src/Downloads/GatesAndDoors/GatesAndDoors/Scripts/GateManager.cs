@@ -49,7 +49,7 @@ public class GateManager : MonoBehaviour
 				}
 				if(gate1.animation["open_gate1"] != null)
 				{
-					gate1.animation["open_gate1"].speed *= gate1AnimationSpeedFactor;
+					gate1.animation["open_gate1"].speed = gate1AnimationSpeedFactor;
 				}
 				gate1.animation.Play();
 				//The gate1OriginalBounds is used to update graphs to unblock that part!
@@ -66,7 +66,7 @@ public class GateManager : MonoBehaviour
 				}
 				if(gate2.animation["open_gate2"] != null)
 				{
-					gate2.animation["open_gate2"].speed *= gate2AnimationSpeedFactor;
+					gate2.animation["open_gate2"].speed = gate2AnimationSpeedFactor;
 				}
 				gate2.animation.Play();
 				//The gate2OriginalBounds is used to update graphs to unblock that part!
