@@ -232,12 +232,6 @@ public class ZombieChicken : AnimalBase
         Destroy(myTransform.gameObject);
     }
 
-    private IEnumerator WaitToDestroy(float seconds, Transform someTransform)
-    {
-        yield return new WaitForSeconds(seconds);
-        Destroy(someTransform.gameObject);
-    }
-    
     public override void HitAnimal(float hitForce, Transform enemyTarget, bool showHit, CountAreaDamage.DamageType damageType)
     {
         base.HitAnimal(hitForce, enemyTarget, showHit, damageType);
