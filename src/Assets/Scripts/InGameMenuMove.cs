@@ -33,7 +33,7 @@ public class InGameMenuMove : MonoBehaviour
 
     private Color color;
 
-    private KukScreenPlacement[] kukScreenPlacementScriptsInChilds;
+    private EZScreenPlacement[] screenPlacementScriptsInChilds;
 
     private GameObject features;
 
@@ -47,7 +47,7 @@ public class InGameMenuMove : MonoBehaviour
     void Start()
     {
         background = Instantiate(background, new Vector3(999.0f, 999.0f, 999.0f), Camera.mainCamera.transform.rotation) as Transform;
-        kukScreenPlacementScriptsInChilds = myTransform.parent.GetComponentsInChildren<KukScreenPlacement>();
+        screenPlacementScriptsInChilds = myTransform.parent.GetComponentsInChildren<EZScreenPlacement>();
         features = GameObject.FindGameObjectWithTag("Features");
     }
 
@@ -61,9 +61,9 @@ public class InGameMenuMove : MonoBehaviour
 
         if (!isStarted)
         {
-            for (int i = 0; i < kukScreenPlacementScriptsInChilds.Length; i++)
+            for (int i = 0; i < screenPlacementScriptsInChilds.Length; i++)
             {
-                if (kukScreenPlacementScriptsInChilds[i].enabled && !kukScreenPlacementScriptsInChilds[i].IsStarted())
+                if (screenPlacementScriptsInChilds[i].enabled && !screenPlacementScriptsInChilds[i].IsStarted())
                 {
                     return;
                 }

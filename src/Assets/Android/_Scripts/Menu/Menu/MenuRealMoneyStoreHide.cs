@@ -36,7 +36,7 @@ public class MenuRealMoneyStoreHide : MonoBehaviour{
 
         UIActionBtn[] actionBtn = transform.GetComponentsInChildren<UIActionBtn>();
         SpriteText[] sprTxts = transform.GetComponentsInChildren<SpriteText>();
-        KukScreenPlacement[] ixmetecPlace = transform.GetComponentsInChildren<KukScreenPlacement>();
+        EZScreenPlacement[] screenPlacements = transform.GetComponentsInChildren<EZScreenPlacement>();
         Camera cam = GameObject.FindGameObjectWithTag("UICamera").GetComponent<Camera>();
 
         for( int i = 0; i < actionBtn.Length; i++ ){
@@ -49,9 +49,9 @@ public class MenuRealMoneyStoreHide : MonoBehaviour{
         }
 
 
-        for( int i = 0; i < ixmetecPlace.Length; i++ ){
-            ixmetecPlace[i].SetCamera( cam );
-            ixmetecPlace[i].UpdateDependents();
+        for( int i = 0; i < screenPlacements.Length; i++ ){
+            screenPlacements[i].SetCamera( cam );
+            screenPlacements[i].UpdateDependents();
         }
 
     }

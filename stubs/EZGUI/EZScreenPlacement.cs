@@ -1,7 +1,7 @@
-// Stand-in for the EZ GUI kit: screen placement of UI objects (EZScreenPlacement).
+// Stand-in for the EZ GUI kit: screen placement of UI objects.
 using UnityEngine;
 
-public class KukScreenPlacement : MonoBehaviour
+public class EZScreenPlacement : MonoBehaviour
 {
 	public Camera renderCamera;
 
@@ -29,7 +29,7 @@ public class KukScreenPlacement : MonoBehaviour
 	// The placements under this one are placed with its camera.
 	public void UpdateDependents()
 	{
-		foreach (KukScreenPlacement dependent in GetComponentsInChildren<KukScreenPlacement>())
+		foreach (EZScreenPlacement dependent in GetComponentsInChildren<EZScreenPlacement>())
 		{
 			if (dependent != this)
 			{
