@@ -1,4 +1,4 @@
-// Jobs 9-14: soldier and card lists, the social screen, the real-money store, store popups, the briefing and its shop.
+// Soldier and card lists, the social screen, the real-money store, store popups, the briefing and its shop.
 using System.Linq;
 using UnityEngine;
 using Xunit;

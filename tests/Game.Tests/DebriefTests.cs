@@ -1,4 +1,4 @@
-// Jobs 15-16: the debrief after a mission, the zombie and angry-chicken modes.
+// The debrief after a mission, the zombie and angry-chicken modes.
 using System.Linq;
 using UnityEngine;
 using Xunit;

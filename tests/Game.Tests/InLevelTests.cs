@@ -1,4 +1,4 @@
-// Job 20: the in-level buttons, the HQ pause menu and its purchases, the CP and dog tag bar.
+// The in-level buttons, the HQ pause menu and its purchases, the CP and dog tag bar.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 1-8 (start-up, free CP, main menu, menu stack, level selects, reset, upgrades shop) and the rules they rest on.
+// The menus (start-up, free CP, main menu, menu stack, level selects, reset, upgrades shop) and the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,6 @@ using Xunit;
 
 public class MenusTests : GameTest
 {
-	// Job 1
 	[Theory]
 	[InlineData(false, UIButton.CONTROL_STATE.DISABLED)]
 	[InlineData(true, UIButton.CONTROL_STATE.NORMAL)]
@@ -51,7 +50,6 @@ public class MenusTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	// Job 2
 	[Fact]
 	public void FreeCommandPointsComeADayAfterTheLastGrantWithNetworkTime()
 	{
@@ -101,7 +99,6 @@ public class MenusTests : GameTest
 		Assert.Equal(0, MenuProperties.lastFreeMoneyTime);
 	}
 
-	// Job 3
 	[Theory]
 	[InlineData("Zombie", "#49", true)]
 	[InlineData("Campaign", "Briefing", true)]
@@ -165,7 +162,6 @@ public class MenusTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	// Job 4
 	[Theory]
 	[InlineData("LevelSelect")]
 	[InlineData("MenuSingleMissions")]
@@ -229,7 +225,6 @@ public class MenusTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	// Job 5
 	[Fact]
 	public void LevelSelectOffersAllLevelsInDebugModeElseOnlyReachedOnes()
 	{
@@ -261,7 +256,6 @@ public class MenusTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	// Job 6
 	[Theory]
 	[InlineData(1, true)]
 	[InlineData(2, false)]
@@ -297,7 +291,7 @@ public class MenusTests : GameTest
 		AssertNoScriptErrors();
 	}
 
-	// Job 7 (with the rule that a reset keeps what was bought with real money)
+	// A reset keeps what was bought with real money.
 	[Theory]
 	[InlineData("Yes", 1, 0, 0, 0, 0)]
 	[InlineData("Unlock 10", 11, 10, 100000, 5, 2)]
@@ -341,7 +335,6 @@ public class MenusTests : GameTest
 		}
 	}
 
-	// Job 8
 	[Fact]
 	public void UpgradesShopSellsWhileCommandPointsSufficeAndShowsFullWhenNoMoreCanBeHad()
 	{

@@ -1,4 +1,4 @@
-// Jobs 22 and 23: turrets and vehicles; explosions, barrels, fences, decals, gates and swap points.
+// Turrets and vehicles; explosions, barrels, fences, decals, gates and swap points.
 using UnityEngine;
 using Xunit;
 
