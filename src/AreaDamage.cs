@@ -70,10 +70,10 @@ public class AreaDamage : MonoBehaviour {
 		// the grenade goes at once: the camera keeps the explosion's timer running
 		Camera.main.GetComponent<CameraFollowTarget>().StartCoroutine(WaitToDestroy(explosionTime, tempExplosion));
 
-        GameObject tmpFeaturesTemp = GameObject.FindGameObjectWithTag("Features");
-		if (tmpFeaturesTemp!=null)
+        GameObject features = GameObject.FindGameObjectWithTag("Features");
+		if (features!=null)
 		{
-	        CountAreaDamage tempCountAreaDamage = tmpFeaturesTemp.transform.GetComponent<CountAreaDamage>();
+	        CountAreaDamage tempCountAreaDamage = features.transform.GetComponent<CountAreaDamage>();
 	        if (tempCountAreaDamage != null)
 	        {
 				tempCountAreaDamage.AreaDamage(myTransform, shooter, damageRadius, damage, damageReductionDistance, explosionPhysicalForceForward, explosionPhysicalForceUp, smallDamageForShooter,damageType);

@@ -107,8 +107,8 @@ public class TechnicalTurret : TurretBase {
                 }
                 barrel.LookAt(tmpTargetPosition);
 
-				float tmpShuffleAngence = shootingShuffleBag.Next();
-				barrel.Rotate(0f,tmpShuffleAngence,0f);
+				float shuffleAngle = shootingShuffleBag.Next();
+				barrel.Rotate(0f,shuffleAngle,0f);
 								
                 Transform tmpBulletTransform = (Transform)Instantiate(ammoPrefab, barrel.transform.position, barrel.rotation);
 				tmpBulletTransform.GetComponent<BulletHit>().shooter = myTransform;
@@ -121,7 +121,7 @@ public class TechnicalTurret : TurretBase {
                 }
                 Destroy(tmpBulletTransform.gameObject,ammoLifeTime);
 				
-				barrel.Rotate(0f,-tmpShuffleAngence,0f);
+				barrel.Rotate(0f,-shuffleAngle,0f);
 				
 				shootCount--;
 				

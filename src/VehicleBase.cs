@@ -94,8 +94,8 @@ public class VehicleBase : Blink {
 	        {
 				isDestroyed = true;
 				myTransform.tag = "Untagged";
-				GameObject tmpLayerTemp =  GameObject.FindGameObjectWithTag("Features");
-				if (tmpLayerTemp != null)
+				GameObject features =  GameObject.FindGameObjectWithTag("Features");
+				if (features != null)
 				{
 					LevelStatics.AddCommandPoints(commandPointsValue, myTransform.position, commandPointsYIncrement, commandPointsType);
 				}

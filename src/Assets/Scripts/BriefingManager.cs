@@ -32,10 +32,10 @@ public class BriefingManager : MonoBehaviour {
 		
 		if( MenuProperties.isSingleMission ) {
 			//Fixed level stars
-			int itemCount = MenuProperties.GetLevelStars( MenuProperties.nextLevel - 1 ); //-1 is where we start
-			if( itemCount > 3 ) itemCount = 3;
-			if( itemCount <= 1 ) itemCount = 1; //if the level is the first on, it has no star. so it cannot be fixed level and we want to set it to medium
-			transform.FindChild("BriefingInit").GetComponent<BriefingMenu>().selectedDifficultyLevel = itemCount - 1;
+			int stars = MenuProperties.GetLevelStars( MenuProperties.nextLevel - 1 ); //-1 is where we start
+			if( stars > 3 ) stars = 3;
+			if( stars <= 1 ) stars = 1; //if the level is the first on, it has no star. so it cannot be fixed level and we want to set it to medium
+			transform.FindChild("BriefingInit").GetComponent<BriefingMenu>().selectedDifficultyLevel = stars - 1;
 		}	
 		
 		activeMenu = MenuProperties.briefingState;

@@ -1329,7 +1329,7 @@ public class LevelEndCheck : MonoBehaviour
 	private void CheckResque()
 	{
 		bool isSavedAndIsInEndPoint = true;
-		bool isRescued = true;
+		bool areCiviliansLost = true;
 		
 		if(civilianSoldiers != null && civilianSoldiers.Length > 0)
 		{
@@ -1337,7 +1337,7 @@ public class LevelEndCheck : MonoBehaviour
 			{
 				if(civilianSoldiers[i] != null)
 				{
-					isRescued = false;
+					areCiviliansLost = false;
 					
 					CharacterCivilian civilian = civilianSoldiers[i].transform.GetComponent<CharacterCivilian>();
 					
@@ -1364,10 +1364,10 @@ public class LevelEndCheck : MonoBehaviour
 		if(isAllDead)
 		{
 			// Regard as failed
-			isRescued = true;
+			areCiviliansLost = true;
 		}
 		
-		if(isRescued)
+		if(areCiviliansLost)
 		{
 			features.GetComponent<NotificationManagerEZ>().ShowNotification(NotificationManagerEZ.NotificationTypeEZ.HostagesKilled, GameSettings.notificationMissionFailOrSuccessTime);
 			
@@ -1388,7 +1388,7 @@ public class LevelEndCheck : MonoBehaviour
 	private void CheckBodyguard()
 	{
 		bool isSavedAndIsInEndPoint = true;
-		bool isRescued = true;
+		bool areCiviliansLost = true;
 		
 		if(civilianSoldiers != null && civilianSoldiers.Length > 0)
 		{
@@ -1396,7 +1396,7 @@ public class LevelEndCheck : MonoBehaviour
 			{
 				if(civilianSoldiers[i] != null)
 				{
-					isRescued = false;
+					areCiviliansLost = false;
 					
 					CharacterCivilian civilian = civilianSoldiers[i].transform.GetComponent<CharacterCivilian>();
 					
@@ -1423,10 +1423,10 @@ public class LevelEndCheck : MonoBehaviour
 		if(isAllDead)
 		{
 			// Regard as failed
-			isRescued = true;
+			areCiviliansLost = true;
 		}
 		
-		if(isRescued)
+		if(areCiviliansLost)
 		{
 			features.GetComponent<NotificationManagerEZ>().ShowNotification(NotificationManagerEZ.NotificationTypeEZ.JournalistsKilled, GameSettings.notificationMissionFailOrSuccessTime);
 			

@@ -208,7 +208,7 @@ public class MenuDebrief : MonoBehaviour
             }
         }
 
-        float diffScaleSeconds = defaultStarScale;
+        float starScale = defaultStarScale;
         for (int i = starsAlready; i < starsToShow; i++)
         {
             if (launchedStars[i] > 0.0f)
@@ -217,13 +217,13 @@ public class MenuDebrief : MonoBehaviour
                 tmpSeconds = (seconds - launchedStars[i]) * starFlyTime;
                 if (tmpSeconds > starFlyTime) tmpSeconds = starFlyTime;
 
-                diffScaleSeconds = bounceOut(tmpSeconds, 0, 1.0f, starFlyTime) * diffScaleSeconds;
+                starScale = bounceOut(tmpSeconds, 0, 1.0f, starFlyTime) * starScale;
             }
             else
             {
-                diffScaleSeconds = 0;
+                starScale = 0;
             }
-            transform.parent.FindChild("Stars").FindChild("Star" + i).localScale = new Vector3(diffScaleSeconds, diffScaleSeconds * ratio, diffScaleSeconds);
+            transform.parent.FindChild("Stars").FindChild("Star" + i).localScale = new Vector3(starScale, starScale * ratio, starScale);
         }
 
         if (isEasyDifficultyBonus)

@@ -37,13 +37,13 @@ public class Paratroopers : MonoBehaviour
     //soldier count information
     public int GetSoldierCount()
     {
-        GameObject[] soldiersWhoDidntLeanedFromPara = GameObject.FindGameObjectsWithTag("Soldier");
+        GameObject[] soldiers = GameObject.FindGameObjectsWithTag("Soldier");
         GameObject[] paratroopers = GameObject.FindGameObjectsWithTag("SoldierParatrooper");
         int soldierCountInMission = 0;
 
-        for(int i=0;i<soldiersWhoDidntLeanedFromPara.Length;i++)
+        for(int i=0;i<soldiers.Length;i++)
         {
-            if (!soldiersWhoDidntLeanedFromPara[i].transform.GetComponent<CharacterBase>().isDead)
+            if (!soldiers[i].transform.GetComponent<CharacterBase>().isDead)
             {
                 soldierCountInMission++;
             }

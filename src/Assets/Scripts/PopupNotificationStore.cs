@@ -38,9 +38,9 @@ public class PopupNotificationStore : MonoBehaviour
 		}
 		else if(PopupNotificationStoreManager.currentPopup == PopupNotificationStoreManager.PopupType.NoMedals)
 		{
-			GameObject OurGamerTag = GameObject.Find("TopBar");
+			GameObject topBar = GameObject.Find("TopBar");
 				
-			OurGamerTag.GetComponent<TopBarUpdate>().LoadRealMoneyMenu();
+			topBar.GetComponent<TopBarUpdate>().LoadRealMoneyMenu();
 					
 			GameObject MyStoreMenu = GameObject.Find("BuyCommandPoints(Clone)");
 			
@@ -50,9 +50,9 @@ public class PopupNotificationStore : MonoBehaviour
 		else if(PopupNotificationStoreManager.currentPopup == PopupNotificationStoreManager.PopupType.SpecialistLocked)
 		{
 			
-			GameObject OurGamerTag = GameObject.Find("TopBar");
+			GameObject topBar = GameObject.Find("TopBar");
 				
-			OurGamerTag.GetComponent<TopBarUpdate>().LoadRealMoneyMenu();
+			topBar.GetComponent<TopBarUpdate>().LoadRealMoneyMenu();
 					
 			GameObject MyStoreMenu = GameObject.Find("BuyCommandPoints(Clone)");
 			

@@ -48,11 +48,11 @@ public static class RankTextureFetcher
 
         textures[0] = Resources.Load("Ranks/transparent", typeof(Texture2D)) as Texture2D;
 
-        string providedString = "Ranks/rank";
+        string rankPathPrefix = "Ranks/rank";
 
         for (int i = 1; i < 9; i++)
         {
-            textures[i] = Resources.Load(providedString + i, typeof(Texture2D)) as Texture2D;
+            textures[i] = Resources.Load(rankPathPrefix + i, typeof(Texture2D)) as Texture2D;
         }
 
         return textures;

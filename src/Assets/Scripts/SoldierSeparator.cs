@@ -35,10 +35,10 @@ public class SoldierSeparator : MonoBehaviour
     private Vector3 GenerateRandomPoint(bool strong)
     {
         Vector3 point = new Vector3(0.0f, 0.0f, 0.0f);
-        float angleRange = Random.Range(0.0f, 2.0f * Mathf.PI);
+        float angle = Random.Range(0.0f, 2.0f * Mathf.PI);
 
-        point.x = Mathf.Sin(angleRange);
-        point.z = Mathf.Cos(angleRange);
+        point.x = Mathf.Sin(angle);
+        point.z = Mathf.Cos(angle);
 
         if (strong)
         {
@@ -55,10 +55,10 @@ public class SoldierSeparator : MonoBehaviour
     private Vector3 GenerateRandomDodgePoint(Transform soldier)
     {
         Vector3 point = new Vector3(0.0f, 0.0f, 0.0f);
-        float angleRange = Random.Range(0.0f, 2.0f * Mathf.PI);
+        float angle = Random.Range(0.0f, 2.0f * Mathf.PI);
 
-        point.x = Mathf.Sin(angleRange);
-        point.z = Mathf.Cos(angleRange);
+        point.x = Mathf.Sin(angle);
+        point.z = Mathf.Cos(angle);
 
         point *= minDistanceDodge;
 
@@ -68,8 +68,8 @@ public class SoldierSeparator : MonoBehaviour
 
         float rayAngleSplit = 2.0f * Mathf.PI / 5.0f;
 
-        float rayAngleRangeMin = angleRange;
-        float rayAngleRangeMax = angleRange + rayAngleSplit;
+        float rayAngleRangeMin = angle;
+        float rayAngleRangeMax = angle + rayAngleSplit;
 
         while (true)
         {
@@ -77,10 +77,10 @@ public class SoldierSeparator : MonoBehaviour
             if (Physics.Raycast(soldier.position + new Vector3(0.0f, 1.0f, 0.0f), rayDirection, minDistanceDodge))
             {
                 point = new Vector3(0.0f, 0.0f, 0.0f);
-                angleRange = Random.Range(rayAngleRangeMin, rayAngleRangeMax);
+                angle = Random.Range(rayAngleRangeMin, rayAngleRangeMax);
 
-                point.x = Mathf.Sin(angleRange);
-                point.z = Mathf.Cos(angleRange);
+                point.x = Mathf.Sin(angle);
+                point.z = Mathf.Cos(angle);
 
                 point *= minDistanceDodge;
 

@@ -705,9 +705,9 @@ public class SoldierShoot : MonoBehaviour {
     private void CallAirStrike(Vector3 targetPosition, Transform shooter)
     {
         int layerMask = 1 << LayerMask.NameToLayer("Ground");
-        Vector3 raycastHitPoint = targetPosition + new Vector3(0, 3, 0);
+        Vector3 raycastOrigin = targetPosition + new Vector3(0, 3, 0);
         RaycastHit hit;
-        if (Physics.Raycast(raycastHitPoint, -Vector3.up, out hit, 100, layerMask))
+        if (Physics.Raycast(raycastOrigin, -Vector3.up, out hit, 100, layerMask))
         {
             float distanceFromCenter;
 			float startingAngle = Random.Range(0, 0.7f);

@@ -160,19 +160,19 @@ public class ZombieChicken : AnimalBase
             GetNewPath();
             return;
         }
-        Vector3 vector = (path.vectorPath[currentWaypoint] - myTransform.position).normalized;
-        vector *= astarSpeed * Time.fixedDeltaTime;
+        Vector3 dir = (path.vectorPath[currentWaypoint] - myTransform.position).normalized;
+        dir *= astarSpeed * Time.fixedDeltaTime;
 
         // Rotate towards the current waypoint
         if(currentWaypoint < path.vectorPath.Length - 1)
         {
-            Vector3 groundRotation = path.vectorPath[currentWaypoint + 1];
-            groundRotation.y = myTransform.position.y;
-            myTransform.Rotate(Vector3.up * Functions.AngleAroundAxis(myTransform.forward, (groundRotation - myTransform.position).normalized, Vector3.up) * turningSmoothing);
+            Vector3 nextWaypoint = path.vectorPath[currentWaypoint + 1];
+            nextWaypoint.y = myTransform.position.y;
+            myTransform.Rotate(Vector3.up * Functions.AngleAroundAxis(myTransform.forward, (nextWaypoint - myTransform.position).normalized, Vector3.up) * turningSmoothing);
         }
 
 
-        myTransform.Translate(vector * 1/40, Space.World);
+        myTransform.Translate(dir * 1/40, Space.World);
         if (Vector3.Distance(myTransform.position, path.vectorPath[currentWaypoint]) < nextWaypointDistance)
         {
             currentWaypoint++;
@@ -219,10 +219,10 @@ public class ZombieChicken : AnimalBase
             newExplosionePrefab.audio.Play();
         }
 
-        GameObject _flatformFeatures = GameObject.FindGameObjectWithTag("Features");
-        if (_flatformFeatures != null)
+        GameObject features = GameObject.FindGameObjectWithTag("Features");
+        if (features != null)
         {
-            CountAreaDamage countAreaDamage = _flatformFeatures.transform.GetComponent<CountAreaDamage>();
+            CountAreaDamage countAreaDamage = features.transform.GetComponent<CountAreaDamage>();
             if (countAreaDamage != null)
             {
                 countAreaDamage.AreaDamage(myTransform, myTransform, explosionDamageRadius, explosionDamage, explosionDamageReductionDistance, explosionPhysicalForceForward, explosionPhysicalForceUp, false, damageType);

@@ -28,25 +28,25 @@ public class LevelSelectMenu : MonoBehaviour {
 			"Level Select"
 		);
 		
-		float heightMultiplier = 0.1f;
-		float widthMultiplier = 0.0f;
+		float xMultiplier = 0.1f;
+		float yMultiplier = 0.0f;
 		
 		for(int i = 0; i < SoldiersGlobalData.MAX_LEVEL_COUNT; i++)
 		{
 			if(i % 5 == 0)
 			{
-				heightMultiplier = 0.1f;
-				widthMultiplier +=  0.11f;
+				xMultiplier = 0.1f;
+				yMultiplier +=  0.11f;
 			}
 			else
-				heightMultiplier = heightMultiplier + 0.16f;
+				xMultiplier = xMultiplier + 0.16f;
 			
 			if(debugMode == true)
 			{
 				if(GUI.Button( 						
 					new Rect(
-					Screen.width * heightMultiplier, 
-					Screen.height * widthMultiplier,
+					Screen.width * xMultiplier, 
+					Screen.height * yMultiplier,
 					Screen.width * 0.14f,
 					Screen.height * 0.1f
 					),
@@ -62,8 +62,8 @@ public class LevelSelectMenu : MonoBehaviour {
 			{
 				if(GUI.Button( 						
 					new Rect(
-					Screen.width * heightMultiplier, 
-					Screen.height * widthMultiplier,
+					Screen.width * xMultiplier, 
+					Screen.height * yMultiplier,
 					Screen.width * 0.14f,
 					Screen.height * 0.115f
 					),
@@ -79,8 +79,8 @@ public class LevelSelectMenu : MonoBehaviour {
 			{
 				if(GUI.Button( 						
 					new Rect(
-					Screen.width * heightMultiplier, 
-					Screen.height * widthMultiplier,
+					Screen.width * xMultiplier, 
+					Screen.height * yMultiplier,
 					Screen.width * 0.14f,
 					Screen.height * 0.115f
 					),

@@ -47,10 +47,10 @@ public class MainMenu : MonoBehaviour {
 		//Free money stuff at the start.
 		System.DateTime lastSave = new System.DateTime(MenuProperties.lastFreeMoneyTime);
 		System.DateTime now = System.DateTime.Now;
-		long lastTick = (long) (lastSave.Ticks / TimeSpan.TicksPerSecond);
-		long nowTick = (long) (now.Ticks / TimeSpan.TicksPerSecond);
+		long lastSaveSeconds = (long) (lastSave.Ticks / TimeSpan.TicksPerSecond);
+		long nowSeconds = (long) (now.Ticks / TimeSpan.TicksPerSecond);
 		long oneDayInSeconds = 86400;
-		if(lastTick + oneDayInSeconds < nowTick)
+		if(lastSaveSeconds + oneDayInSeconds < nowSeconds)
 		{
 			bool isOnline = true;
 			//Get network time.

@@ -293,10 +293,10 @@ public class BriefingBuyStuff : MonoBehaviour
         GameObject[] purchasedIcons = GameObject.FindGameObjectsWithTag("Purchased");
         foreach (GameObject obj in purchasedIcons)
         {
-            string string1 = obj.transform.parent.renderer.material.name;
-            string1 = string1.Remove(string1.IndexOf('(') - 1);
+            string materialName = obj.transform.parent.renderer.material.name;
+            materialName = materialName.Remove(materialName.IndexOf('(') - 1);
 
-            if (string1.EndsWith(name))
+            if (materialName.EndsWith(name))
             {
                 obj.transform.localScale = Vector3.one;
             }

@@ -9,47 +9,47 @@ public class MenuRealMoneyStore : MonoBehaviour{
 	private bool isListPopulated = false;
 	
 	private int GetCPFromSettings(int level){
-		int itemtomove = 0;
+		int amount = 0;
 		switch(level){
 		case 1 :
-                itemtomove = GameSettings.realMoneyMenuCommandPoints1;
+                amount = GameSettings.realMoneyMenuCommandPoints1;
 			break;
 		case 2 :
-                itemtomove = GameSettings.realMoneyMenuCommandPoints2;
+                amount = GameSettings.realMoneyMenuCommandPoints2;
 			break;
 		case 3 :
-                itemtomove = GameSettings.realMoneyMenuCommandPoints3;
+                amount = GameSettings.realMoneyMenuCommandPoints3;
 			break;
 		case 4 :
-                itemtomove = GameSettings.realMoneyMenuCommandPoints4;
+                amount = GameSettings.realMoneyMenuCommandPoints4;
 			break;
 		case 5 :
-                itemtomove = GameSettings.realMoneyMenuCommandPoints5;
+                amount = GameSettings.realMoneyMenuCommandPoints5;
 			break;
 		}
-		return itemtomove;
+		return amount;
 	}
 	
 	private int GetDTFromSettings(int level){
-		int itemtomove = 0;
+		int amount = 0;
 		switch(level){
 		case 1 :
-                itemtomove = GameSettings.realMoneyMenuDogTags1;
+                amount = GameSettings.realMoneyMenuDogTags1;
 			break;
 		case 2 :
-                itemtomove = GameSettings.realMoneyMenuDogTags2;
+                amount = GameSettings.realMoneyMenuDogTags2;
 			break;
 		case 3 :
-                itemtomove = GameSettings.realMoneyMenuDogTags3;
+                amount = GameSettings.realMoneyMenuDogTags3;
 			break;
 		case 4 :
-                itemtomove = GameSettings.realMoneyMenuDogTags4;
+                amount = GameSettings.realMoneyMenuDogTags4;
 			break;
 		case 5 :
-                itemtomove = GameSettings.realMoneyMenuDogTags5;
+                amount = GameSettings.realMoneyMenuDogTags5;
 			break;
 		}
-		return itemtomove;
+		return amount;
 	}
 	
 	private void Awake(){
