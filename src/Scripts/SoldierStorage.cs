@@ -467,7 +467,7 @@ public static class SoldierStorage
 
         if (hpRelatedToStars.ContainsKey(rankOrSpecialist))
         {
-            float[] data = (float[])hpRelatedToStars[rankOrSpecialist];
+            float[] data = hpRelatedToStars[rankOrSpecialist];
             if (stars > 0 && stars < data.Length + 1)
                 return data[stars - 1] * GameSettings.enemyBulletHitForceValueForStarsRelatedHPToSoldier;
         }

@@ -41,7 +41,7 @@ public class BriefingMenu : MonoBehaviour {
 				DogTags.GetDogTagsOriginalCountInLevel(MenuProperties.nextLevel);
 		
 		Transform background = transform.parent.FindChild("Background").transform;
-		background.localScale = new Vector3(((float)Screen.width / (float)Screen.height) * 20f, 1, 20);
+		background.localScale = new Vector3(((float)Screen.width / Screen.height) * 20f, 1, 20);
 		
 		title = MenuProperties.nextLevel + ". " + TextManager.GetText("LEVEL_" + MenuProperties.nextLevel + "_TITLE");
 		body = TextManager.GetText("LEVEL_" + MenuProperties.nextLevel + "_BRIEFING");

@@ -312,8 +312,8 @@ public class MenuDebrief : MonoBehaviour
                 isEasyDifficultyBonus = true;
                 isMediumDifficultyBonus = false;
                 isHardDifficultyBonus = false;
-                lowInt = (int)(lowIntFactor * (float)GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusEasy));
-                highInt = (int)(highIntFactor * (float)GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusEasy));
+                lowInt = (int)(lowIntFactor * GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusEasy));
+                highInt = (int)(highIntFactor * GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusEasy));
 
                 if (difficultyBonusAudio != null) AudioSource.PlayClipAtPoint(difficultyBonusAudio, Vector3.zero);
                 break;
@@ -323,8 +323,8 @@ public class MenuDebrief : MonoBehaviour
                 isEasyDifficultyBonus = false;
                 isMediumDifficultyBonus = true;
                 isHardDifficultyBonus = false;
-                lowInt = (int)(lowIntFactor * (float)GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusMedium));
-                highInt = (int)(highIntFactor * (float)GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusMedium));
+                lowInt = (int)(lowIntFactor * GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusMedium));
+                highInt = (int)(highIntFactor * GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusMedium));
                 if (difficultyBonusAudio != null) AudioSource.PlayClipAtPoint(difficultyBonusAudio, Vector3.zero);
                 break;
             case 2:
@@ -333,8 +333,8 @@ public class MenuDebrief : MonoBehaviour
                 isEasyDifficultyBonus = false;
                 isMediumDifficultyBonus = false;
                 isHardDifficultyBonus = true;
-                lowInt = (int)(lowIntFactor * (float)GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusHard));
-                highInt = (int)(highIntFactor * (float)GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusHard));
+                lowInt = (int)(lowIntFactor * GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusHard));
+                highInt = (int)(highIntFactor * GameSettings.GetCommandPointsValue(CommandPoints.CommandPointsType.DifficultyBonusHard));
 
                 if (difficultyBonusAudio != null) AudioSource.PlayClipAtPoint(difficultyBonusAudio, Vector3.zero);
                 break;

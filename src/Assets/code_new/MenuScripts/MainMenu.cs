@@ -47,8 +47,8 @@ public class MainMenu : MonoBehaviour {
 		//Free money stuff at the start.
 		System.DateTime lastSave = new System.DateTime(MenuProperties.lastFreeMoneyTime);
 		System.DateTime now = System.DateTime.Now;
-		long lastSaveSeconds = (long) (lastSave.Ticks / TimeSpan.TicksPerSecond);
-		long nowSeconds = (long) (now.Ticks / TimeSpan.TicksPerSecond);
+		long lastSaveSeconds = lastSave.Ticks / TimeSpan.TicksPerSecond;
+		long nowSeconds = now.Ticks / TimeSpan.TicksPerSecond;
 		long oneDayInSeconds = 86400;
 		if(lastSaveSeconds + oneDayInSeconds < nowSeconds)
 		{
