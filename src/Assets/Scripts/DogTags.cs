@@ -16,7 +16,7 @@ public static class DogTags
 		2, 2, 1, 0, 2, 2
 	};
 	
-	private static bool[,] isCollectedDogTag = new bool[30, maxCountInLevels];
+	private static bool[,] isCollectedDogTag = new bool[SoldiersGlobalData.MAX_LEVEL_COUNT, maxCountInLevels];
 	
 	public static void AddDogTagToIsCollected(int levelNumber, int dogTagNumber)
 	{
@@ -27,7 +27,7 @@ public static class DogTags
 	
 	public static void SetAllIsCollectedDogTag(bool[,] isCollected)
 	{
-		isCollectedDogTag = new bool[30, maxCountInLevels];
+		isCollectedDogTag = new bool[SoldiersGlobalData.MAX_LEVEL_COUNT, maxCountInLevels];
 		for(int i=0; i<isCollectedDogTag.GetLength(0); i++)
 		{
 			for(int j=0; j<maxCountInLevels; j++)
@@ -39,7 +39,7 @@ public static class DogTags
 	
 	public static void ResetIsCollectedDogTag()
 	{
-		isCollectedDogTag = new bool[30, maxCountInLevels];
+		isCollectedDogTag = new bool[SoldiersGlobalData.MAX_LEVEL_COUNT, maxCountInLevels];
 	}
 	
 	public static bool[,] GetAllIsCollectedDogTag()

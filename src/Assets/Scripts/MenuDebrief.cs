@@ -373,38 +373,28 @@ public class MenuDebrief : MonoBehaviour
     
     public static float bounceOut(float time, float start, float delta, float duration)
     {
-        float s;
         if ((time = time / duration) < 0.36363637f)
         {
             return delta * (7.5625f * time * time) + start;
         }
         if (time < 0.72727275f)
         {
-            s = delta;
-            float coefficient;
-            coefficient = 7.5625f;
             float offset;
             offset = time - 0.54545456f;
             time = offset;
-            return s * (coefficient * offset * time + 0.75f) + start;
+            return delta * (7.5625f * offset * time + 0.75f) + start;
         }
         if (time < 0.90909094f)
         {
-            s = delta;
-            float coefficientMid;
-            coefficientMid = 7.5625f;
             float offsetMid;
             offsetMid = time - 0.8181818f;
             time = offsetMid;
-            return s * (coefficientMid * offsetMid * time + 0.9375f) + start;
+            return delta * (7.5625f * offsetMid * time + 0.9375f) + start;
         }
-        s = delta;
-        float coefficientEnd;
-        coefficientEnd = 7.5625f;
         float offsetEnd;
         offsetEnd = time - 0.95454544f;
         time = offsetEnd;
-        return s * (coefficientEnd * offsetEnd * time + 0.984375f) + start;
+        return delta * (7.5625f * offsetEnd * time + 0.984375f) + start;
     }
     private void SetStars()
     {
@@ -619,8 +609,7 @@ public class MenuDebrief : MonoBehaviour
 
     private void ProcessSoldiers()
     {
-        SoldierStorage.SoldierRanks[] oldRanksTemp = LevelStatics.GetSoldierRanksInLevelStart();
-        oldRanks = oldRanksTemp;
+        oldRanks = LevelStatics.GetSoldierRanksInLevelStart();
     }
 
     private void ContinueButton()
@@ -669,7 +658,7 @@ public class MenuDebrief : MonoBehaviour
         int completedLevelNumber = 0;
         if (MenuProperties.campaignProgress == 1)
         {
-            completedLevelNumber = 30;
+            completedLevelNumber = SoldiersGlobalData.MAX_LEVEL_COUNT;
         }
         else
         {

@@ -74,9 +74,7 @@ public static class PopupNotificationStoreManager
 	
 	public static string GetTopicText()
 	{
-		string returnTitle = TextManager.GetText(namePrefix[(int)currentPopup] + title);
-		
-		return returnTitle;
+		return TextManager.GetText(namePrefix[(int)currentPopup] + title);
 	}
 }
 

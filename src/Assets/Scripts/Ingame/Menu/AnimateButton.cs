@@ -45,9 +45,7 @@ public class AnimateButton : MonoBehaviour
 		var brScreen = GetComponent<UIActionBtn>().renderCamera.WorldToScreenPoint(transform.TransformPoint(br));
 		var brPoint = new Vector2(brScreen.x, brScreen.y);
 		
-		var rectangle = new Rect(0, 0, Mathf.Abs(brPoint.x - tlPoint.x), Mathf.Abs(brPoint.y - tlPoint.y));
-		
-		return rectangle;
+		return new Rect(0, 0, Mathf.Abs(brPoint.x - tlPoint.x), Mathf.Abs(brPoint.y - tlPoint.y));
 	}
 	
 	private Rect CalculateHqDeadZone()
