@@ -77,16 +77,3 @@ public static class PopupNotificationStoreManager
 		return TextManager.GetText(namePrefix[(int)currentPopup] + title);
 	}
 }
-
-public class YesNoLogic : MonoBehaviour {
-	
-	public void YesPressed()
-	{
-		transform.parent.GetComponent<PopupNotificationStore>().Confirm();
-	}
-	
-	public void NoPressed()
-	{
-		transform.parent.GetComponent<PopupNotificationStore>().Close();
-	}
-}
